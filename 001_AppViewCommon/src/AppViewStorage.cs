@@ -1,0 +1,167 @@
+using System;
+using System.IO;
+using System.Security.AccessControl;
+using System.Threading;
+using System.Runtime.Serialization.Formatters.Binary;
+
+using AppViewCommon;
+
+namespace AppViewCommon {
+
+public class AppViewStorage {
+
+	public delegate void PatchAppViewData (AppViewData data, Object customData);
+
+	private static string APPVIEW_STORAGE_MUTEX_NAME =
+	    "Global\\AppViewStorageMutex";
+
+	/*
+	 * Critical section
+	 */
+	private static Mutex mut;
+
+	static AppViewStorage () {
+		mut = new Mutex (false, APPVIEW_STORAGE_MUTEX_NAME);
+		mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+	}
+
+	public static string getDefaultDataFileDir () {
+		return Environment.GetFolderPath (Environment.SpecialFolder.CommonApplicationData) + @"\VKernel";
+	}
+
+	public static string getDefaultDataFileName () {
+		return getDefaultDataFileDir () + @"\AppView.dat";
+	}
+
+	/*
+	 * Load AppView object from default file for storage
+	 * 
+	 * Returns AppView object, if data loaded from file successfully 
+	 * Returns an empty AppView object if file does not exist, or if the lock cannot be acquired
+	 */
+	public static AppViewData loadData () {
+        	return loadDataFrom (getDefaultDataFileName ());
+	}
+
+	/*
+	 * Load AppView object from specified file for storage
+	 * 
+	 * Returns AppView object, if data loaded from file successfully 
+	 * Returns an empty AppView object if file does not exist, or if the lock cannot be acquired
+	 */
+	public static AppViewData loadDataFrom (String fileName) {
+		AppViewData data = new AppViewData ();
+
+		string err = SyncUtils.AcquireWaitHandle (mut);
+		if (err != null) {
+			return data;
+		}
+
+		try {
+			data = loadData (fileName);
+		} finally {
+			mut.ReleaseMutex ();
+		}
+
+		return data;
+	}
+
+	/*
+	 * Save AppView object to default file for storage
+	 */
+	public static void saveData (AppViewData data) {
+
+		Directory.CreateDirectory (getDefaultDataFileDir ());
+		saveDataTo (data, getDefaultDataFileName ());
+	}
+
+	/*
+	 * Save AppView object to specified file for storage
+	 */
+	public static void saveDataTo (AppViewData data, String fileName) {
+
+		string err = SyncUtils.AcquireWaitHandle (mut);
+		if (err != null) {
+			return;
+		}
+
+		try {
+			saveData (data, fileName);
+		} finally {
+			mut.ReleaseMutex ();
+		}
+	}
+	
+	public static AppViewData patchData (PatchAppViewData patcher, Object customData) {
+		Directory.CreateDirectory (getDefaultDataFileDir ());
+		return patchDataAt (patcher, customData, getDefaultDataFileName ());
+	}
+
+	/*
+	 * Load AppView data from file, call the delegate for any fix-ups, and save back to the file.
+	 */
+	public static AppViewData patchDataAt (PatchAppViewData patcher, Object customData, String fileName) {
+		AppViewData data = null;
+
+		string err = SyncUtils.AcquireWaitHandle (mut);
+		if (err != null) {
+			return null;
+		}
+
+		try {
+			try {
+				data = loadData (fileName);
+			} catch (Exception e) {
+			}
+			if (data == null) {
+				data = new AppViewData ();
+			}
+
+			if (patcher != null) {
+				patcher (data, customData);
+			}
+
+			saveData (data, fileName);
+		} finally {
+			mut.ReleaseMutex ();
+		}
+
+		return data;
+	}
+
+	/*
+	 * Serialize and de-serialize
+	 */
+	private static AppViewData loadData (String fileName) {
+
+		AppViewData data = new AppViewData ();
+
+		if (File.Exists (fileName)) {
+        		BinaryFormatter formatter = new BinaryFormatter();
+			FileStream fs = new FileStream (fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
+			try {
+				data = (AppViewData)formatter.Deserialize (fs);
+			} finally {
+				fs.Close ();
+			}
+		}
+		return data;
+	}
+
+	private static void saveData (AppViewData data, String fileName) {
+
+		BinaryFormatter formatter = new BinaryFormatter();
+		FileStream fs = new FileStream (fileName, FileMode.OpenOrCreate, FileAccess.Write);
+		try {
+			fs.SetLength (0);
+			formatter.Serialize (fs, data);
+		} finally {
+			fs.Flush ();
+			fs.Close ();
+
+			File.SetAccessControl (fileName, SecurityUtils.createFileSecurity ());
+		}
+	}
+}
+
+} // namespace AppViewCommon

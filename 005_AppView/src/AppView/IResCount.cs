@@ -1,0 +1,10 @@
+namespace AppView
+{
+    public interface IResCount : IRes
+    {
+        /// <summary>
+        /// For CPU, the count of allocated vCPUs.
+        /// </summary>
+        long ItemCount { get; set; }
+    }
+}
