@@ -24,7 +24,11 @@ public class AppViewConfig {
 
 	static AppViewConfig () {
 		mut = new Mutex (false, APPVIEW_CONFIG_MUTEX_NAME);
-		mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+		try {
+			mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+		} catch (PlatformNotSupportedException) {
+			// Mono keeps no access control lists on named objects and files
+		}
 	}
 
 	public static string getDefaultConfigFileDir () {

@@ -58,6 +58,7 @@ public class VmInfo {
 
 		name = vmi.name;
 		shares = vmi.shares;
+		poweredOn = vmi.poweredOn;
 
 		Dictionary<DateTime, VmStats>.Enumerator vmie = vmi.vmStats.GetEnumerator();
 		while (vmie.MoveNext()) {

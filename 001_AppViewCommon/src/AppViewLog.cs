@@ -42,7 +42,11 @@ public class AppViewLog {
 	 */
 	static AppViewLog () {
 		mut = new Mutex (false, APPVIEW_LOG_MUTEX_NAME);
-		mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+		try {
+			mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+		} catch (PlatformNotSupportedException) {
+			// Mono keeps no access control lists on named objects and files
+		}
 	}
 
 	private static StreamWriter getLog () {

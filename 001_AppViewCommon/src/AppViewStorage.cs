@@ -22,7 +22,11 @@ public class AppViewStorage {
 
 	static AppViewStorage () {
 		mut = new Mutex (false, APPVIEW_STORAGE_MUTEX_NAME);
-		mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+		try {
+			mut.SetAccessControl (SecurityUtils.createMutexSecurity ());
+		} catch (PlatformNotSupportedException) {
+			// Mono keeps no access control lists on named objects and files
+		}
 	}
 
 	public static string getDefaultDataFileDir () {
@@ -159,7 +163,11 @@ public class AppViewStorage {
 			fs.Flush ();
 			fs.Close ();
 
-			File.SetAccessControl (fileName, SecurityUtils.createFileSecurity ());
+			try {
+				File.SetAccessControl (fileName, SecurityUtils.createFileSecurity ());
+			} catch (PlatformNotSupportedException) {
+				// Mono keeps no access control lists on named objects and files
+			}
 		}
 	}
 }

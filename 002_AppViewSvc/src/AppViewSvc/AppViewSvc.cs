@@ -56,9 +56,21 @@ namespace AppViewSvc
     static AppViewSvc()
     {
       // Runs once, when the type is first used, before any thread waits on the event.
-      immediateCollectEvent.SetAccessControl(SecurityUtils.createEventSecurity());
+      try
+      {
+        immediateCollectEvent.SetAccessControl(SecurityUtils.createEventSecurity());
+      }
+      catch (PlatformNotSupportedException)
+      {
+        // Mono keeps no access control lists on named objects
+      }
     }
       
+    static void Main()
+    {
+      ServiceBase.Run(new AppViewSvc());
+    }
+
     public AppViewSvc()
     {
       // This call is required by the Windows.Forms Component Designer.

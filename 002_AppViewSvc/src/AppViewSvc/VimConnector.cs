@@ -497,7 +497,7 @@ namespace AppViewSvc
                   }
 
                   // VMs reporting no guest disks add nothing to the storage totals.
-                  appViewData.summary.totalStorageUtilized += vmStats.storeUsage;
+                  appViewData.summary.totalStorageUtilized += (long)vmStats.storeUsage;
                 }
 
                 HostDetails hd = null;
@@ -507,8 +507,8 @@ namespace AppViewSvc
                 vmStats.cpuUsage = getMaxAverageMetricValue(ci, pm, hostObject.obj, cpuInfo, 20) * 1000 * 1000; // mHz per VM
                 vmStats.memUsage = getMaxAverageMetricValue(ci, pm, hostObject.obj, memInfo, 20) * 1024;    // KB per VM
 
-                appViewData.summary.totalMemoryUtilized += vmStats.memUsage;
-                appViewData.summary.totalCpuUtilized += vmStats.cpuUsage;
+                appViewData.summary.totalMemoryUtilized += (long)vmStats.memUsage;
+                appViewData.summary.totalCpuUtilized += (long)vmStats.cpuUsage;
                 logEvent(String.Format("\tCpu usage = {0}, Guest memory usage = {1}", vmStats.cpuUsage, vmStats.memUsage));
 
                 if (hardware != null)
