@@ -15,6 +15,8 @@ namespace VIDigger.Checks
         {
             Name = "sshcheck_sample";
             DisplayName = "SSH Check Sample";
+            // This line only gets the confuration file's permissions and display's it in a nice format
+            ShellCmd = "/bin/ls -lL /etc/grub.conf 2>/dev/null | /bin/awk '{print $1, $3, $4}'\r";
         }
 
         public override DocPackage ProcessResults()
@@ -35,12 +37,12 @@ namespace VIDigger.Checks
                 {
                     // foundFile ensures the marked block is parsed once, even if the finish marker
                     // appears on several lines.
-                    if (line.Contains("vidigger.finished.grubperms_sample") == true && foundFile == false)
+                    if (line.Contains("vidigger.finished." + Name) == true && foundFile == false)
                     {
                         // Offsets are those of the first occurrence of each marker, so the slice
                         // starts with the start marker and excludes the finish marker.
-                        int i = buf.IndexOf("vidigger.started.grubperms_sample");
-                        int confEnd = buf.IndexOf("vidigger.finished.grubperms_sample");
+                        int i = buf.IndexOf("vidigger.started." + Name);
+                        int confEnd = buf.IndexOf("vidigger.finished." + Name);
                         foundFile = true;
                         int len = confEnd - i;
                         // A non-positive length means the finish marker came first or the start
@@ -92,8 +94,5 @@ namespace VIDigger.Checks
         {
             return "";
         }
-
-        // This line only gets the confuration file's permissions and display's it in a nice format
-        private static string _shellCmd = "/bin/ls -lL /etc/grub.conf 2>/dev/null | /bin/awk '{print $1, $3, $4}'\r";
     }
 }

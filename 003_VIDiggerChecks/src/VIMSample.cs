@@ -61,6 +61,7 @@ namespace VIDigger.Checks
         public override DocPackage ProcessResults()
         {
             DocPackage dp = new DocPackage();
+            dp.AddId(Name);
 
             // -1 means the version was never parsed, so nothing is reported.
             if (_verMinor != -1)

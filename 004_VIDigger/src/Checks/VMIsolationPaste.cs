@@ -1,0 +1,93 @@
+using System;
+using VimApi;
+
+namespace VIDigger.Checks
+    {
+    /// <summary>
+    /// Reports guests whose extra configuration does not disable the tools paste feature.
+    /// </summary>
+    class VMIsolationPaste : VMConfig
+        {
+        private bool _pasteEnabled;
+
+        public VMIsolationPaste()
+            {
+            }
+
+        public VMIsolationPaste(VimService service)
+            : base(service)
+            {
+            Name = "vmisolation_paste";
+            DisplayName = "Virtual Machine Isolation: Paste";
+            _pasteEnabled = false;
+            }
+
+        public bool PasteEnabled
+            {
+            get
+                {
+                return _pasteEnabled;
+                }
+            }
+
+        public override void PerformCheck()
+            {
+            GetConfigFromServer();
+            }
+
+        public override DocPackage ProcessResults()
+            {
+            DocPackage docs = new DocPackage();
+            docs.AddId(Name);
+            string guests = null;
+            for (int i = 0; i < this._vmConfigs.Length; i++)
+                {
+                if (CheckForPasteEnabled(this._vmConfigs[i]))
+                    {
+                    _pasteEnabled = true;
+                    if (guests == null)
+                        {
+                        guests = this._vmConfigs[i].guestId;
+                        }
+                    else
+                        {
+                        guests += "," + this._vmConfigs[i].guestId;
+                        }
+                    }
+                }
+            docs.AddVar("aff", "affectedPaste", guests);
+            return docs;
+            }
+
+        /// <summary>
+        /// Paste counts as enabled unless isolation.tools.paste.disable (any case) is exactly "true".
+        /// </summary>
+        private bool CheckForPasteEnabled(VirtualMachineConfigInfo vmConfig)
+            {
+            bool reverse = true;
+
+            if (vmConfig == null)
+                {
+                ViLog.Instance.Log("VMIsolationPaste: CheckForPasteEnabled: vmConfig was null");
+                return false;
+                }
+            OptionValue[] extraConfig = vmConfig.extraConfig;
+            for (int i = 0; i < extraConfig.Length; i++)
+                {
+                if (extraConfig[i].key.ToString().ToLower().CompareTo("isolation.tools.paste.disable") == 0 &&
+                    extraConfig[i].value.ToString().CompareTo("true") == 0)
+                    {
+                    reverse = false;
+                    ViLog.Instance.Log(this.GetType().FullName + ": " + vmConfig.guestFullName + " - paste disabled");
+                    }
+                }
+            if (reverse)
+                {
+                this._guestsWithFeature.Add(vmConfig.guestId + " - " + vmConfig.guestFullName);
+                ViLog.Instance.Log(this.GetType().FullName + ": " + vmConfig.guestFullName + " - paste enabled");
+                }
+
+            return reverse;
+            }
+        }
+    }

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using VIDigger;
+using VIDigger.Checks;
+using Xunit;
+
+namespace Tests
+{
+    public class VIDiggerTests
+    {
+        // VIDigger reads Checks.xml, checks.xsl and plugins/ from the current directory.
+        static VIDiggerTests()
+        {
+            Environment.CurrentDirectory = AppDomain.CurrentDomain.BaseDirectory;
+        }
+
+        // Serves the example inventory, changed by edit when given.
+        private static void Serve(Func<string, string> edit = null)
+        {
+            string file = StandIn.Inventory;
+            if (edit != null)
+            {
+                file = Path.Combine(Path.GetTempPath(), "inventory-edited.xml");
+                File.WriteAllText(file, edit(File.ReadAllText(StandIn.Inventory)));
+            }
+            Environment.SetEnvironmentVariable("VIMAPI_INVENTORY", file);
+        }
+
+        private static Dictionary<string, DocPackage> RunVimChecks()
+        {
+            VIMEngine engine = new VIMEngine("localhost", "root", "vmware");
+            Assert.Equal(VIMEngine.ConnectStatus.ConnectSuccess, engine.Start());
+            VIMCheckManager manager = new VIMCheckManager(true, engine.Service);
+            manager.CheckConfig = new CheckConfig(new string[0]);
+            manager.BeginChecks();
+            return manager.ProcessCheckResults().ToDictionary(p => p.Ids.Single());
+        }
+
+        private static string Var(DocPackage pack)
+        {
+            return string.Join("|", pack.DescriptionVars.Concat(pack.AffectedSystemVars).Select(kv => kv.Key + "=" + kv.Value));
+        }
+
+        [Fact]
+        public void VimChecksReportWhatTheInventoryViolatesAndLeaveTheHardenedVmOut()
+        {
+            Serve();
+            Dictionary<string, DocPackage> packs = RunVimChecks();
+
+            const string db = "rhel5Guest - Red Hat Enterprise Linux 5 (32-bit), ";
+            const string others = db + "otherLinuxGuest - Other Linux (32-bit), winXPProGuest - Microsoft Windows XP Professional (32-bit), ";
+            Assert.Equal("affectedCopy=rhel5Guest,otherLinuxGuest,winXPProGuest", Var(packs["vmisolation_copy"]));
+            Assert.Equal("affectedPaste=rhel5Guest,otherLinuxGuest,winXPProGuest", Var(packs["vmisolation_paste"]));
+            Assert.Equal("affected=" + others, Var(packs["vmisolation_connectable"]));
+            Assert.Equal("affected=" + others, Var(packs["vmconfig_diskshrink"]));
+            Assert.Equal("affected=" + others, Var(packs["vmconfig_diskwiper"]));
+            Assert.Equal("affected=" + others, Var(packs["vmconfig_guestinfo"]));
+            Assert.Equal("affected=" + others, Var(packs["vmconfig_logrotatesize"]));
+            Assert.Equal("affected=" + others, Var(packs["vmconfig_logfilestokeep"]));
+            Assert.Equal("setGUI=" + others, Var(packs["vmisolation_setGUIOptions"]));
+            Assert.Equal("affected=" + db, Var(packs["vmconfig_npsstorage"]));
+            Assert.Equal("serial=" + db, Var(packs["vmconfig_serialpresent"]));
+            Assert.Equal("parallel=" + db, Var(packs["vmconfig_parallelpresent"]));
+            Assert.Equal("floppy=" + db, Var(packs["vmconfig_floppypresent"]));
+
+            Assert.Equal("promisc=False|forged=True|mac=False", Var(packs["host_network"]));
+            Assert.Equal("portgroups=Service Console<br />\r\nVM Network<br />\r\n|null=null", Var(packs["host_dfltportgrp"]));
+            Assert.Equal("portgroups=VM Network<br />\r\n", Var(packs["host_vlanid1"]));
+            Assert.Equal("incoming=True|outgoing=True", Var(packs["host_firewall"]));
+            Assert.Equal("verMinor=Found version minor:5", Var(packs["host_version_sample"]));
+        }
+
+        [Fact]
+        public void HostChecksReportNothingForAHardenedHost()
+        {
+            // The host checks read the first host; without esx01 that is the hardened esx02.
+            Serve(xml => Regex.Replace(xml, "<object type=\"HostSystem\" id=\"host-10\">.*?</object>", "", RegexOptions.Singleline));
+            Dictionary<string, DocPackage> packs = RunVimChecks();
+            foreach (string id in new[] { "host_network", "host_dfltportgrp", "host_vlanid1", "host_firewall" })
+            {
+                Assert.Equal("", Var(packs[id]));
+            }
+        }
+
+        [Fact]
+        public void VimEngineTellsABadLoginAnAbsentHostAndAnotherEsxVersionApart()
+        {
+            Serve();
+            Assert.Equal(VIMEngine.ConnectStatus.InvalidCreds, new VIMEngine("localhost", "root", "wrong").Start());
+            Assert.Equal(VIMEngine.ConnectStatus.ConnectTimeout, new VIMEngine("esx-absent.local", "root", "vmware").Start());
+            Serve(xml => xml.Replace("<version>3.5.0</version>", "<version>4.0.0</version>"));
+            Assert.Equal(VIMEngine.ConnectStatus.ConnectInvalidESXVersion, new VIMEngine("localhost", "root", "vmware").Start());
+        }
+
+        [Fact]
+        public void PluginLoaderFindsTheSampleChecksInPlugins()
+        {
+            Assert.Equal(new[] { "host_version_sample" }, new PluginLoader().LoadVIMPlugins(null).Select(c => c.Name));
+            Assert.Equal(new[] { "sshcheck_sample" }, new PluginLoader().LoadSSHPlugins(null, null).Select(c => c.Name));
+        }
+
+        [Fact]
+        public void TheReportIncludesExactlyTheChecksWithFindingsAndFillsTheirPlaceholders()
+        {
+            DocPackage finding = new DocPackage();
+            finding.AddId("host_network");
+            finding.AddVar("desc", "promisc", "True");
+            finding.AddVar("desc", "forged", "False");
+            finding.AddVar("desc", "mac", "<b>");
+            DocPackage clean = new DocPackage();
+            clean.AddId("sshusbauto");
+
+            Report report = new Report();
+            report.LoadChecksXml();
+            string html = report.GenerateFinalReport("esx01.local", new List<DocPackage> { finding, clean });
+
+            Assert.Equal(new[] { "host_network" }, Regex.Matches(html, "<h3>(.*?)</h3>").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Contains("promiscuous mode (True), forged transmits (False) or MAC address changes (<b>)", html);
+            Assert.Contains("esx01.local", html);
+        }
+    }
+}
