@@ -487,7 +487,14 @@ namespace AppView
                     EventWaitHandle eventHandle = new EventWaitHandle(false, EventResetMode.AutoReset, APPVIEW_IMMEDIATE_COLLECT_EVENT_NAME);
                     // The access rules are applied before Set, so the collector can open the
                     // event.
-                    eventHandle.SetAccessControl(SecurityUtils.createEventSecurity());
+                    try
+                    {
+                        eventHandle.SetAccessControl(SecurityUtils.createEventSecurity());
+                    }
+                    catch (PlatformNotSupportedException)
+                    {
+                        // Mono keeps no access control lists on named objects
+                    }
                     eventHandle.Set();
                 }
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Linq;
-using VC = VimService2008;
+using VC = VimApi;
 using System.IO;
 
 namespace AppView

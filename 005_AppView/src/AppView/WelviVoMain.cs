@@ -5,7 +5,7 @@ using System.Security.Cryptography;
 using System.ServiceModel;
 using System.Windows.Forms;
 
-using VC = VimService2008;
+using VC = VimApi;
 
 namespace AppView
 {

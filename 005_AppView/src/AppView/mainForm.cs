@@ -11,9 +11,7 @@ using System.Text;
 using System.Web;
 using System.Threading;
 
-using Utils;
 using AppViewCommon;
-using TorvaRaVimSoapV2008.Vim2008;
 
 
 namespace AppView
