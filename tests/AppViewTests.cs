@@ -45,9 +45,9 @@ namespace Tests
             System.IO.File.Delete(AppViewConfig.getDefaultConfigFileName());
             StoreOneVm();
 
-            SaveSetup("http://localhost/", "root", "vmware");
+            SaveSetup("http://localhost/", "esxadmin", "vmware");
             ConfigOptions config = AppViewConfig.loadConfig();
-            Assert.Equal(new[] { "http://localhost/", "root", "300000", "75", "25", "10" },
+            Assert.Equal(new[] { "http://localhost/", "esxadmin", "300000", "75", "25", "10" },
                 new[] { config.urlAdress, config.userName, config.collectionPeriod, config.maxUtilization, config.minUtilization, config.maxLatency });
             Assert.NotEqual("vmware", config.password);
             Assert.Equal("vmware", ConfigOptions.decryptString(config.password));
@@ -62,7 +62,7 @@ namespace Tests
         [Fact]
         public void TheSetupScreenRefusesAnEmptyUserNameOrPassword()
         {
-            StandIn.Configure("http://localhost/", "root", "vmware");
+            StandIn.Configure("http://localhost/", "esxadmin", "vmware");
             ConfigureTool form = ConfigureTool.getConfigureTool();
             Field<TextBox>(form, "webAdressText").Text = "http://esx-other.local/";
             Field<TextBox>(form, "passwordText").Text = "";
@@ -94,7 +94,7 @@ namespace Tests
         [Fact]
         public void TheMainWindowShowsTheCollectedVmsAndJudgesEachDayAgainstTheSavedLimits()
         {
-            StandIn.Configure("http://localhost/", "root", "vmware");
+            StandIn.Configure("http://localhost/", "esxadmin", "vmware");
             StandIn.Collect();
 
             mainForm.VmDataState state = new mainForm.VmDataState();
@@ -124,7 +124,7 @@ namespace Tests
         [Fact]
         public void ATrackedVmChangeIsSavedIntoTheDataFile()
         {
-            StandIn.Configure("http://localhost/", "root", "vmware");
+            StandIn.Configure("http://localhost/", "esxadmin", "vmware");
             StandIn.Collect();
             mainForm.AppViewSelectionChangeData change = new mainForm.AppViewSelectionChangeData(new VmData("vm-101", "web01", true, null), 3);
 

@@ -38,7 +38,7 @@ namespace Tests
         [Fact]
         public void CollectFillsTheSummaryAndVmStatsAndASecondCollectMerges()
         {
-            StandIn.Configure("http://localhost/", "root", "vmware");
+            StandIn.Configure("http://localhost/", "esxadmin", "vmware");
             StandIn.Collect();
             AppViewData data = StandIn.Collect();
             Assert.Equal(data.ToString(), AppViewStorage.loadData().ToString());
@@ -77,7 +77,7 @@ namespace Tests
         [Fact]
         public void AHostTheStandInDoesNotServeGivesSocketException()
         {
-            StandIn.Configure("http://esx-absent.local/", "root", "vmware");
+            StandIn.Configure("http://esx-absent.local/", "esxadmin", "vmware");
             AppViewData data = StandIn.Collect();
             Assert.Equal("SocketException", data.summary.lastError);
             Assert.Empty(data.vmInfo);

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Tests
 {
-    public class VIDiggerTests
+    public partial class VIDiggerTests
     {
         // VIDigger reads Checks.xml, checks.xsl and plugins/ from the current directory.
         static VIDiggerTests()
@@ -31,7 +31,7 @@ namespace Tests
 
         private static Dictionary<string, DocPackage> RunVimChecks()
         {
-            VIMEngine engine = new VIMEngine("localhost", "root", "vmware");
+            VIMEngine engine = new VIMEngine("localhost", "esxadmin", "vmware");
             Assert.Equal(VIMEngine.ConnectStatus.ConnectSuccess, engine.Start());
             VIMCheckManager manager = new VIMCheckManager(true, engine.Service);
             manager.CheckConfig = new CheckConfig(new string[0]);
@@ -90,9 +90,9 @@ namespace Tests
         {
             Serve();
             Assert.Equal(VIMEngine.ConnectStatus.InvalidCreds, new VIMEngine("localhost", "root", "wrong").Start());
-            Assert.Equal(VIMEngine.ConnectStatus.ConnectTimeout, new VIMEngine("esx-absent.local", "root", "vmware").Start());
+            Assert.Equal(VIMEngine.ConnectStatus.ConnectTimeout, new VIMEngine("esx-absent.local", "esxadmin", "vmware").Start());
             Serve(xml => xml.Replace("<version>3.5.0</version>", "<version>4.0.0</version>"));
-            Assert.Equal(VIMEngine.ConnectStatus.ConnectInvalidESXVersion, new VIMEngine("localhost", "root", "vmware").Start());
+            Assert.Equal(VIMEngine.ConnectStatus.ConnectInvalidESXVersion, new VIMEngine("localhost", "esxadmin", "vmware").Start());
         }
 
         [Fact]

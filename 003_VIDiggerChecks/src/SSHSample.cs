@@ -39,10 +39,10 @@ namespace VIDigger.Checks
                     // appears on several lines.
                     if (line.Contains("vidigger.finished." + Name) == true && foundFile == false)
                     {
-                        // Offsets are those of the first occurrence of each marker, so the slice
+                        // Offsets are those of the last occurrence of each marker, so the slice
                         // starts with the start marker and excludes the finish marker.
-                        int i = buf.IndexOf("vidigger.started." + Name);
-                        int confEnd = buf.IndexOf("vidigger.finished." + Name);
+                        int i = buf.LastIndexOf("vidigger.started." + Name);
+                        int confEnd = buf.LastIndexOf("vidigger.finished." + Name);
                         foundFile = true;
                         int len = confEnd - i;
                         // A non-positive length means the finish marker came first or the start

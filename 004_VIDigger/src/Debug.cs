@@ -98,7 +98,8 @@ namespace VIDigger
 				return;
 			}
 			_sshReader = new SSHReader(_sshManager);
-			_sshReader.SessionRead += WriteConsole;
+			// The terminal ends lines with "\r\n" and redraws with a lone "\r"; the box shows lines.
+			_sshReader.SessionRead += delegate(string text) { WriteConsole(text.Replace("\r", "").Replace("\n", "\r\n")); };
 			_sshReader.CheckOutput += WriteCheckOutput;
 			_sshReader.ChecksFinished += sshReader_ChecksFinished;
 			_sshReader.Start();
@@ -144,7 +145,15 @@ namespace VIDigger
 		private void sshReader_ChecksFinished(object sender, EventArgs e)
 		{
 			if (_sshCheckManager == null) return;
-			WriteReport(_sshCheckManager.ChecksFinished());
+			try
+			{
+				WriteReport(_sshCheckManager.ChecksFinished());
+			}
+			catch (Exception ex)
+			{
+				ViLog.Instance.Log(ex.ToString(), BitFactory.Logging.LogSeverity.Error);
+				WriteConsole("SSH checks failed: " + ex.Message + "\r\n");
+			}
 			_sshCheckManager = null;
 			BeginInvoke((MethodInvoker)delegate { btnSshTests.Enabled = true; });
 		}

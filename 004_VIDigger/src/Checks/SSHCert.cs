@@ -31,8 +31,8 @@ namespace VIDigger.Checks
         }
 
         /// <summary>
-        /// Works on the whole session buffer, not just the output of this run. IndexOf takes the
-        /// first marker, so an earlier run's output is what gets parsed.
+        /// Works on the whole session buffer. The last markers are the shell's own echo as it ran
+        /// them, so the latest run's output is what gets parsed.
         /// </summary>
         public override DocPackage ProcessResults()
         {
@@ -61,11 +61,11 @@ namespace VIDigger.Checks
                         finished == false)
                     {
                         // find position of started
-                        int startedPos = buffer.IndexOf(String.Format("vidigger.started.{0}", this.Name));
+                        int startedPos = buffer.LastIndexOf(String.Format("vidigger.started.{0}", this.Name));
                         // The markers appear in the echoed touch commands too, so the block also
                         // holds the echoed openssl command line. Example: started at 100 and
                         // finished at 180 takes the 80 characters from 100.
-                        int finishedPos = buffer.IndexOf(String.Format("vidigger.finished.{0}",this.Name));
+                        int finishedPos = buffer.LastIndexOf(String.Format("vidigger.finished.{0}",this.Name));
 
                         finished = true;
 

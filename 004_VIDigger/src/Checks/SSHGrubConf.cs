@@ -56,8 +56,8 @@ namespace VIDigger.Checks
                     if (s.Contains(String.Format("vidigger.finished.{0}", this.Name)) && finished == false)
                     {
                         // find position of started
-                        int startedPos = buffer.IndexOf(String.Format("vidigger.started.{0}", this.Name));
-                        int finishedPos = buffer.IndexOf(String.Format("vidigger.finished.{0}", this.Name));
+                        int startedPos = buffer.LastIndexOf(String.Format("vidigger.started.{0}", this.Name));
+                        int finishedPos = buffer.LastIndexOf(String.Format("vidigger.finished.{0}", this.Name));
 
                         finished = true;
                         

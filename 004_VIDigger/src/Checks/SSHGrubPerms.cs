@@ -61,8 +61,8 @@ namespace VIDigger.Checks
                     // holds the marker text more than once.
                     if (lastLine.Contains("vidigger.finished.grubperms") && found == false)
                     {
-                        int startPos = lastReadBuffer.IndexOf("vidigger.started.grubperms");
-                        int stopPos = lastReadBuffer.IndexOf("vidigger.finished.grubperms");
+                        int startPos = lastReadBuffer.LastIndexOf("vidigger.started.grubperms");
+                        int stopPos = lastReadBuffer.LastIndexOf("vidigger.finished.grubperms");
                         found = true;
                         int subStrLength = stopPos - startPos;
 

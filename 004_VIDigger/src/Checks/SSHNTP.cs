@@ -30,8 +30,8 @@ namespace VIDigger.Checks
                 String.Format("[{0}] -- processing \r\n", this.DisplayName)
             );
 
-            int startedPos = buffer.IndexOf(String.Format("vidigger.started.{0}", this.Name));
-            int finishedPos = buffer.IndexOf(String.Format("vidigger.finished.{0}", this.Name));
+            int startedPos = buffer.LastIndexOf(String.Format("vidigger.started.{0}", this.Name));
+            int finishedPos = buffer.LastIndexOf(String.Format("vidigger.finished.{0}", this.Name));
             if (startedPos >= 0 && finishedPos > startedPos)
             {
                 string[] lines = buffer.Substring(startedPos, finishedPos - startedPos).Split('\r', '\n');

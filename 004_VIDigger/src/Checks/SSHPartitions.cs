@@ -53,8 +53,8 @@ namespace VIDigger.Checks
 
                     if (lastLine.Contains("vidigger.finished." + Name) && found == false)
                     {
-                        int startPos = lastReadBuffer.IndexOf("vidigger.started." + Name);
-                        int stopPos = lastReadBuffer.IndexOf("vidigger.finished." + Name);
+                        int startPos = lastReadBuffer.LastIndexOf("vidigger.started." + Name);
+                        int stopPos = lastReadBuffer.LastIndexOf("vidigger.finished." + Name);
                         found = true;
                         int subStrLength = stopPos - startPos;
 

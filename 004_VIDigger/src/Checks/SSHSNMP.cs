@@ -27,8 +27,8 @@ namespace VIDigger.Checks
 
             _sshReader.WriteToSSHCheck("[" + DisplayName + "] -- processing\r\n");
 
-            int startPos = buffer.IndexOf("vidigger.started." + Name);
-            int stopPos = buffer.IndexOf("vidigger.finished." + Name);
+            int startPos = buffer.LastIndexOf("vidigger.started." + Name);
+            int stopPos = buffer.LastIndexOf("vidigger.finished." + Name);
             if (startPos >= 0 && stopPos > startPos)
             {
                 string[] dataLines = buffer.Substring(startPos, stopPos - startPos).Split('\r');
