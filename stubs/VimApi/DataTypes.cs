@@ -1,7 +1,5 @@
 // Stand-in for the VMware VIM web-service proxy (VimApi): the data types that the project's code
 // uses, with the members it reads or sets. The real proxy is generated from an ESX/vCenter WSDL.
-using System;
-
 namespace VimApi
 {
     public class DynamicData { }
@@ -70,11 +68,7 @@ namespace VimApi
         public ManagedObjectReference perfManager;
     }
 
-    public class UserSession : DynamicData
-    {
-        public string userName;
-        public DateTime loginTime;
-    }
+    public class UserSession : DynamicData { }
 
     public class AboutInfo : DynamicData
     {
@@ -187,13 +181,6 @@ namespace VimApi
         public HostVirtualSwitchSpec spec;
     }
 
-    public class HostFirewallRuleset : DynamicData
-    {
-        public string key;
-        public string label;
-        public bool enabled;
-    }
-
     public class HostFirewallDefaultPolicy : DynamicData
     {
         public bool incomingBlocked;
@@ -205,7 +192,6 @@ namespace VimApi
     public class HostFirewallInfo : DynamicData
     {
         public HostFirewallDefaultPolicy defaultPolicy;
-        public HostFirewallRuleset[] ruleset;
     }
 
     // Virtual machine
@@ -249,7 +235,6 @@ namespace VimApi
 
     public class VirtualDevice : DynamicData
     {
-        public int key;
         public Description deviceInfo;
         public VirtualDeviceBackingInfo backing;
     }
@@ -291,11 +276,7 @@ namespace VimApi
         public VirtualMachinePowerState powerState;
     }
 
-    public class VirtualMachineQuickStats : DynamicData
-    {
-        public int overallCpuUsage;
-        public int guestMemoryUsage;
-    }
+    public class VirtualMachineQuickStats : DynamicData { }
 
     public class VirtualMachineSummary : DynamicData
     {
@@ -316,11 +297,7 @@ namespace VimApi
         public GuestDiskInfo[] disk;
     }
 
-    public class VirtualMachineSnapshotTree : DynamicData
-    {
-        public string name;
-        public VirtualMachineSnapshotTree[] childSnapshotList;
-    }
+    public class VirtualMachineSnapshotTree : DynamicData { }
 
     public class VirtualMachineSnapshotInfo : DynamicData
     {
@@ -332,18 +309,12 @@ namespace VimApi
     public enum PerfStatsType
     {
         absolute,
-        delta,
         rate,
     }
 
     public enum PerfSummaryType
     {
         average,
-        maximum,
-        minimum,
-        latest,
-        summation,
-        none,
     }
 
     public class PerfCounterInfo : DynamicData
@@ -378,10 +349,7 @@ namespace VimApi
         public bool intervalIdSpecified;
     }
 
-    public class PerfEntityMetricBase : DynamicData
-    {
-        public ManagedObjectReference entity;
-    }
+    public class PerfEntityMetricBase : DynamicData { }
 
     public class PerfMetricSeries : DynamicData
     {

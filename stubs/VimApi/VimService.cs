@@ -35,10 +35,7 @@ namespace VimApi
                 throw new SoapException("Cannot complete login due to an incorrect user name or password.", SoapException.ClientFaultCode);
             }
             _loggedIn = true;
-            UserSession session = new UserSession();
-            session.userName = userName;
-            session.loginTime = DateTime.Now;
-            return session;
+            return new UserSession();
         }
 
         public void Logout(ManagedObjectReference _this)
@@ -119,7 +116,6 @@ namespace VimApi
                     values.Add(series);
                 }
                 PerfEntityMetric metric = new PerfEntityMetric();
-                metric.entity = q.entity;
                 metric.value = values.ToArray();
                 result.Add(metric);
             }

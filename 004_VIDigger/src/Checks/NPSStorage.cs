@@ -12,20 +12,11 @@ namespace VIDigger.Checks
     {
         private bool _nonPersistentDiskPresent;
 
-        public NPSStorage() : base()
-        {
-        }
-
         public NPSStorage(VimService service) : base(service)
         {
             Name = "vmconfig_npsstorage";
             DisplayName = "Non-Persistent Storage";
             _nonPersistentDiskPresent = false;
-        }
-
-        public bool NonPersistentDiskPresent
-        {
-            get { return _nonPersistentDiskPresent; }
         }
 
         public override void PerformCheck()

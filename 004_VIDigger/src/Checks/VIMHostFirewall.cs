@@ -14,22 +14,10 @@ namespace VIDigger.Checks
         private bool _incomingAllowed = false;
         private bool _outgoingAllowed = false;
 
-        public VIMHostFirewall() : base() { }
-
         public VIMHostFirewall(VimService service) : base(service)
         {
             Name = "host_firewall";
             DisplayName = "Host Firewall Default Policy";
-        }
-
-        public bool IncomingAllowed
-        {
-            get { return _incomingAllowed; }
-        }
-
-        public bool OutgoingAllowed
-        {
-            get { return _outgoingAllowed; }
         }
 
         /// <summary>

@@ -13,18 +13,12 @@ namespace VIDigger.Checks
 
         HostNetworkInfo _network = null;
 
-        public VIMVlanId1()
-        {
-        }
-
         public VIMVlanId1(VimService service)
             : base(service)
         {
             Name = "host_vlanid1";
             DisplayName = "Port Groups on VLAN 1";
         }
-
-        public bool UsingVlanId1 { get { return _usingVlanId1; } }
 
         /// <summary>
         /// Only the first HostSystem's config.network is used.

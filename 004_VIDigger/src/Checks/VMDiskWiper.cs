@@ -9,17 +9,11 @@ namespace VIDigger.Checks
     class VMDiskWiper : VMConfig
     {
         private bool _diskWipeable = false;
-        public VMDiskWiper() { }
 
         public VMDiskWiper(VimApi.VimService service) : base(service)
         {
             this.Name = "vmconfig_diskwiper";
             this.DisplayName = "Disk Wiper Enabled";
-        }
-
-        public bool DiskWipeable
-        {
-            get { return _diskWipeable; }
         }
 
         public override void PerformCheck()

@@ -10,24 +10,12 @@ namespace VIDigger.Checks
         {
         private bool _pasteEnabled;
 
-        public VMIsolationPaste()
-            {
-            }
-
         public VMIsolationPaste(VimService service)
             : base(service)
             {
             Name = "vmisolation_paste";
             DisplayName = "Virtual Machine Isolation: Paste";
             _pasteEnabled = false;
-            }
-
-        public bool PasteEnabled
-            {
-            get
-                {
-                return _pasteEnabled;
-                }
             }
 
         public override void PerformCheck()

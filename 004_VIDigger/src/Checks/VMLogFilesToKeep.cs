@@ -10,16 +10,12 @@ namespace VIDigger.Checks
     {
         private bool _tooManyLogs;
 
-        public VMLogFilesToKeep() { }
-
         public VMLogFilesToKeep(VimApi.VimService service) : base(service)
         {
             Name = "vmconfig_logfilestokeep";
             DisplayName = "Log Files To Keep";
             _tooManyLogs = false;
         }
-
-        public bool TooManyLogs { get { return _tooManyLogs; } }
 
         public override void PerformCheck()
         {

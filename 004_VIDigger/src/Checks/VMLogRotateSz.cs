@@ -10,16 +10,12 @@ namespace VIDigger.Checks
     {
         private bool _logUnbounded;
 
-        public VMLogRotateSz() { }
-
         public VMLogRotateSz(VimApi.VimService service) : base(service)
         {
             Name = "vmconfig_logrotatesize";
             DisplayName = "Log File Rotation Size";
             _logUnbounded = false;
         }
-
-        public bool LogUnbounded { get { return _logUnbounded; } }
 
         public override void PerformCheck()
         {
