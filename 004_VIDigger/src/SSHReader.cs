@@ -75,9 +75,9 @@ namespace VIDigger
                     lock (_lock)
                     {
                         _session.Append(text);
-                        int pos = _session.ToString().IndexOf(ChecksFinishedMarker, _scanned);
+                        int pos = _session.ToString(_scanned, _session.Length - _scanned).IndexOf(ChecksFinishedMarker);
                         finished = pos >= 0;
-                        _scanned = finished ? pos + ChecksFinishedMarker.Length : Math.Max(_scanned, _session.Length - ChecksFinishedMarker.Length);
+                        _scanned = finished ? _scanned + pos + ChecksFinishedMarker.Length : Math.Max(_scanned, _session.Length - ChecksFinishedMarker.Length);
                     }
                     if (text.Length > 0 && SessionRead != null) SessionRead(text);
                     if (finished && ChecksFinished != null) ChecksFinished(this, EventArgs.Empty);

@@ -5,18 +5,20 @@ namespace VIDigger.Checks
     using VimApi;
 
     ///<summary>
-    /// This check reviews the VMs on the system to see if they contain a device of type T; the
-    /// VMs that do are reported in the description variable the subclass names.
+    /// This check reviews the VMs on the system to see if they contain a device of type T that
+    /// Counts; the VMs that do are reported in the variable the subclass names.
     /// </summary>
     class VMDevicePresent<T> : VMConfig where T : VirtualDevice
     {
         private bool _devicePresent;
+        private string _varGroup;
         private string _varName;
 
-        public VMDevicePresent(VimService service, string name, string displayName, string varName) : base(service)
+        public VMDevicePresent(VimService service, string name, string displayName, string varGroup, string varName) : base(service)
         {
             Name = name;
             DisplayName = displayName;
+            _varGroup = varGroup;
             _varName = varName;
             _devicePresent = false;
         }
@@ -42,9 +44,17 @@ namespace VIDigger.Checks
                 }
             }
 
-            if (_devicePresent) pack.AddVar("desc", _varName, buf.ToString());
+            if (_devicePresent) pack.AddVar(_varGroup, _varName, buf.ToString());
 
             return pack;
+        }
+
+        /// <summary>
+        /// Whether a device of type T is a finding; every one is, unless a subclass says otherwise.
+        /// </summary>
+        protected virtual bool Counts(T device)
+        {
+            return true;
         }
 
         private bool CheckForDevice(VirtualMachineConfigInfo vmci)
@@ -55,7 +65,7 @@ namespace VIDigger.Checks
             {
                 foreach (VirtualDevice vd in vdArray)
                 {
-                    if (vd is T)
+                    if (vd is T && Counts((T)vd))
                     {
                         retVal = true;
                         ViLog.Instance.Log(GetType().Name + ": " + vmci.guestFullName + " - " + DisplayName + " (bad)");

@@ -8,7 +8,7 @@ namespace VIDigger.Checks
     class VMFloppyPresent : VMDevicePresent<VirtualFloppy>
     {
         public VMFloppyPresent(VimService service)
-            : base(service, "vmconfig_floppypresent", "Floppy Drive Present", "floppy")
+            : base(service, "vmconfig_floppypresent", "Floppy Drive Present", "desc", "floppy")
         {
         }
     }

@@ -8,7 +8,7 @@ namespace VIDigger.Checks
     class VMParallelPresent : VMDevicePresent<VirtualParallelPort>
     {
         public VMParallelPresent(VimService service)
-            : base(service, "vmconfig_parallelpresent", "Parallel Port Present", "parallel")
+            : base(service, "vmconfig_parallelpresent", "Parallel Port Present", "desc", "parallel")
         {
         }
     }
