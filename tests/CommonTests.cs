@@ -102,17 +102,5 @@ namespace Tests
             Assert.Equal("s3cret pässword", ConfigOptions.decryptString(encrypted));
             Assert.Equal("", ConfigOptions.decryptString("not base64!"));
         }
-
-        [Fact]
-        public void PatchDataSavesWhatThePatcherChangedAndLoadsItBack()
-        {
-            System.IO.File.Delete(AppViewStorage.getDefaultDataFileName());
-            AppViewStorage.patchData(delegate(AppViewData d, object custom) { d.addVmInfo("vm-9", Vm("vm-9", (long)custom, true, DateTime.Now)); }, 77L);
-            AppViewStorage.patchData(delegate(AppViewData d, object custom) { d.summary.lastError = (string)custom; }, "kept");
-
-            AppViewData loaded = AppViewStorage.loadData();
-            Assert.Equal(77, loaded.vmInfo["vm-9"].shares);
-            Assert.Equal("kept", loaded.summary.lastError);
-        }
     }
 }

@@ -1,7 +1,10 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Threading;
+using System.Windows.Forms;
 using VIDigger;
 using Xunit;
 
@@ -55,6 +58,25 @@ namespace Tests
             Assert.Equal("homepart=<li>/home</li>|rootpart=<li>/root</li>|varlogpart=<li>/var/log</li>|null=null", Var(packs["sshpart"]));
             Assert.Equal("issuer= /C=US/ST=California/L=Palo Alto/O=VMware, Inc/OU=VMware ESX Server Certificate/emailAddress=ssl-certificates@vmware.com/CN=localhost.localdomain",
                 packs["sslcert"].DescriptionVars["issuer"].Trim());
+        }
+
+        [Fact]
+        public void AShellThatEndsOnItsOwnIsNoLongerUsed()
+        {
+            using (Debug form = new Debug("localhost", "esxadmin", "vmware", new CheckConfig(new string[0])))
+            {
+                form.Show();
+                ((Button)form.Controls.Find("btnSSHTest", true)[0]).PerformClick();
+                form.Controls.Find("textSshInput", true)[0].Text = "exit";
+                Press(form, "btnSendSshCmd");
+                SSHManager manager = (SSHManager)typeof(Debug).GetField("_sshManager", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(form);
+                for (int i = 0; i < 3000 && manager.Connected; i++)
+                    Thread.Sleep(10);
+
+                Press(form, "btnSendSshCmd");
+                Press(form, "btnSshTests");
+                Assert.Equal(2, Regex.Matches(form.Controls.Find("textBox1", true)[0].Text, "Start the shell first.").Count);
+            }
         }
 
         [Fact]

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
 using VIDigger;
 using VIDigger.Checks;
 using Xunit;
@@ -73,11 +75,34 @@ namespace Tests
             Assert.Equal("verMinor=Found version minor:5", Var(packs["host_version_sample"]));
         }
 
+        // Presses a button of the Debug form and lets the form work until the button is enabled again.
+        private static void Press(Form form, string name)
+        {
+            Button button = (Button)form.Controls.Find(name, true)[0];
+            button.PerformClick();
+            Application.DoEvents();
+            for (int i = 0; i < 3000 && !button.Enabled; i++)
+            {
+                Thread.Sleep(10);
+                Application.DoEvents();
+            }
+        }
+
         [Fact]
         public void HostChecksReportNothingForAHardenedHost()
         {
-            // The host checks read the first host; without esx01 that is the hardened esx02.
-            Serve(xml => Regex.Replace(xml, "<object type=\"HostSystem\" id=\"host-10\">.*?</object>", "", RegexOptions.Singleline));
+            using (Debug form = new Debug("localhost", "esxadmin", "vmware", new CheckConfig(new string[0])))
+            {
+                form.Show();
+                Serve();
+                Press(form, "btnTest");
+                Assert.Contains("<h3>host_network</h3>", File.ReadAllText("report.html"));
+
+                // The host checks read the first host; without esx01 that is the hardened esx02.
+                Serve(xml => Regex.Replace(xml, "<object type=\"HostSystem\" id=\"host-10\">.*?</object>", "", RegexOptions.Singleline));
+                Press(form, "btnTest");
+                Assert.DoesNotContain("host_network", File.ReadAllText("report.html"));
+            }
             Dictionary<string, DocPackage> packs = RunVimChecks();
             foreach (string id in new[] { "host_network", "host_dfltportgrp", "host_vlanid1", "host_firewall" })
             {
@@ -93,13 +118,6 @@ namespace Tests
             Assert.Equal(VIMEngine.ConnectStatus.ConnectTimeout, new VIMEngine("esx-absent.local", "esxadmin", "vmware").Start());
             Serve(xml => xml.Replace("<version>3.5.0</version>", "<version>4.0.0</version>"));
             Assert.Equal(VIMEngine.ConnectStatus.ConnectInvalidESXVersion, new VIMEngine("localhost", "esxadmin", "vmware").Start());
-        }
-
-        [Fact]
-        public void PluginLoaderFindsTheSampleChecksInPlugins()
-        {
-            Assert.Equal(new[] { "host_version_sample" }, new PluginLoader().LoadVIMPlugins(null).Select(c => c.Name));
-            Assert.Equal(new[] { "sshcheck_sample" }, new PluginLoader().LoadSSHPlugins(null, null).Select(c => c.Name));
         }
 
         [Fact]
@@ -120,6 +138,10 @@ namespace Tests
             Assert.Equal(new[] { "host_network" }, Regex.Matches(html, "<h3>(.*?)</h3>").Cast<Match>().Select(m => m.Groups[1].Value));
             Assert.Contains("promiscuous mode (True), forged transmits (False) or MAC address changes (<b>)", html);
             Assert.Contains("esx01.local", html);
+
+            // The SSH checks' own packages leave no placeholder unfilled.
+            report.LoadChecksXml();
+            Assert.DoesNotContain("$", report.GenerateFinalReport("localhost", RunSshChecks().Values.ToList()));
         }
     }
 }

@@ -15,7 +15,7 @@ namespace VIDigger
 		private SSHManager _sshManager;
 		private SSHReader _sshReader;
 		private SSHCheckManager _sshCheckManager;
-		// The packages of every run so far; each report holds them all.
+		// The newest package of each check run so far; each report holds them all.
 		private List<DocPackage> _packages = new List<DocPackage>();
 
 		public Debug()
@@ -108,6 +108,11 @@ namespace VIDigger
 
 		private void btnSendSshCmd_Click(object sender, EventArgs e)
 		{
+			if (!_sshManager.Connected)
+			{
+				WriteConsole("Start the shell first.\r\n");
+				return;
+			}
 			_sshManager.Send(textSshInput.Text + "\r");
 			_sshManager.Shell.IO.Flush();
 			textSshInput.Clear();
@@ -162,6 +167,10 @@ namespace VIDigger
 		{
 			lock (_packages)
 			{
+				_packages.RemoveAll(delegate(DocPackage old)
+				{
+					return packages.Exists(delegate(DocPackage p) { return p.Ids.Exists(old.HasId); });
+				});
 				_packages.AddRange(packages);
 				Report report = new Report();
 				report.LoadChecksXml();

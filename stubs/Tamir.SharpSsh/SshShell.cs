@@ -3,6 +3,7 @@
 // SSH.NET package.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Renci.SshNet;
@@ -30,10 +31,16 @@ namespace Tamir.SharpSsh
             _io = new ShellIO(this);
         }
 
+        /// <summary>
+        /// Whether the shell is still open. Once the server closes the shell, SSH.NET 2020.0.2
+        /// disposes the stream, which drops its channel; it tells that nowhere public.
+        /// </summary>
         public bool Connected
         {
-            get { return _stream != null && _client.IsConnected; }
+            get { return _stream != null && _client.IsConnected && StreamChannel.GetValue(_stream) != null; }
         }
+
+        private static readonly FieldInfo StreamChannel = typeof(ShellStream).GetField("_channel", BindingFlags.NonPublic | BindingFlags.Instance);
 
         /// <summary>
         /// Buffers the data; IO.Flush sends it.

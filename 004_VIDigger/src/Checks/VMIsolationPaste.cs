@@ -8,14 +8,11 @@ namespace VIDigger.Checks
     /// </summary>
     class VMIsolationPaste : VMConfig
         {
-        private bool _pasteEnabled;
-
         public VMIsolationPaste(VimService service)
             : base(service)
             {
             Name = "vmisolation_paste";
             DisplayName = "Virtual Machine Isolation: Paste";
-            _pasteEnabled = false;
             }
 
         public override void PerformCheck()
@@ -32,7 +29,6 @@ namespace VIDigger.Checks
                 {
                 if (CheckForPasteEnabled(this._vmConfigs[i]))
                     {
-                    _pasteEnabled = true;
                     if (guests == null)
                         {
                         guests = this._vmConfigs[i].guestId;
