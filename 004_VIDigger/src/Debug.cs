@@ -108,11 +108,7 @@ namespace VIDigger
 
 		private void btnSendSshCmd_Click(object sender, EventArgs e)
 		{
-			if (!_sshManager.Connected)
-			{
-				WriteConsole("Start the shell first.\r\n");
-				return;
-			}
+			if (!ShellConnected()) return;
 			_sshManager.Send(textSshInput.Text + "\r");
 			_sshManager.Shell.IO.Flush();
 			textSshInput.Clear();
@@ -133,13 +129,17 @@ namespace VIDigger
 			btnStopShell.Enabled = started;
 		}
 
+		// Whether a shell is open; if not, the console says so.
+		private bool ShellConnected()
+		{
+			if (_sshManager != null && _sshManager.Connected) return true;
+			WriteConsole("Start the shell first.\r\n");
+			return false;
+		}
+
 		private void btnSshTests_Click(object sender, EventArgs e)
 		{
-			if (_sshManager == null || !_sshManager.Connected)
-			{
-				WriteConsole("Start the shell first.\r\n");
-				return;
-			}
+			if (!ShellConnected()) return;
 			btnSshTests.Enabled = false;
 			_sshCheckManager = new SSHCheckManager(true, _sshReader, _sshManager);
 			_sshCheckManager.CheckConfig = _checkConfig;
