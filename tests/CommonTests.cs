@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization;
 using AppViewCommon;
 using Xunit;
 
@@ -101,6 +103,16 @@ namespace Tests
             Assert.DoesNotContain("s3cret", encrypted);
             Assert.Equal("s3cret pässword", ConfigOptions.decryptString(encrypted));
             Assert.Equal("", ConfigOptions.decryptString("not base64!"));
+        }
+
+        [Fact]
+        public void TheDataFileIsReadOnlyWhenItHoldsNothingButAppViewDataTypes()
+        {
+            AppViewData data = new AppViewData();
+            data.vmInfo = new Dictionary<string, VmInfo>(StringComparer.OrdinalIgnoreCase);
+            string file = Path.GetTempFileName();
+            AppViewStorage.saveDataTo(data, file);
+            Assert.Throws<SerializationException>(() => AppViewStorage.loadDataFrom(file));
         }
     }
 }

@@ -87,7 +87,7 @@ public class AppViewConfig {
 
 		string err = SyncUtils.AcquireWaitHandle (mut);
 		if (err != null) {
-			return;
+			throw new IOException (err);
 		}
 
 		try {

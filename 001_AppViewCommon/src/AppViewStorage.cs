@@ -1,7 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Security.AccessControl;
 using System.Threading;
+using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
 using AppViewCommon;
@@ -86,7 +88,7 @@ public class AppViewStorage {
 
 		string err = SyncUtils.AcquireWaitHandle (mut);
 		if (err != null) {
-			return;
+			throw new IOException (err);
 		}
 
 		try {
@@ -142,6 +144,7 @@ public class AppViewStorage {
 
 		if (File.Exists (fileName)) {
         		BinaryFormatter formatter = new BinaryFormatter();
+			formatter.Binder = new AppViewDataBinder ();
 			FileStream fs = new FileStream (fileName, FileMode.Open, FileAccess.Read, FileShare.Read);
 			try {
 				data = (AppViewData)formatter.Deserialize (fs);
@@ -168,6 +171,26 @@ public class AppViewStorage {
 			} catch (PlatformNotSupportedException) {
 				// Mono keeps no access control lists on named objects and files
 			}
+		}
+	}
+
+	/*
+	 * The data file holds only the types of an AppViewData; any other type it names is refused
+	 */
+	private class AppViewDataBinder : SerializationBinder {
+		private static Type[] dataTypes = {
+			typeof (AppViewData), typeof (AppViewSummary), typeof (CollectionSettings), typeof (VmInfo), typeof (VmStats),
+			typeof (Dictionary<String, VmInfo>), typeof (Dictionary<DateTime, VmStats>), typeof (List<String>),
+			typeof (KeyValuePair<String, VmInfo>), typeof (KeyValuePair<DateTime, VmStats>),
+			EqualityComparer<String>.Default.GetType (), EqualityComparer<DateTime>.Default.GetType ()
+		};
+
+		public override Type BindToType (String assemblyName, String typeName) {
+			Type type = Type.GetType (typeName + ", " + assemblyName);
+			if (Array.IndexOf (dataTypes, type) < 0) {
+				throw new SerializationException ("Unexpected type in the data file: " + typeName);
+			}
+			return type;
 		}
 	}
 }
