@@ -39,12 +39,17 @@ namespace VIDigger.Checks
         public override void PerformCheck()
         {
             InitVIMCheck();
-            // Only the first HostSystem result is used; with none, _about keeps its prior value.
+            // Only the first HostSystem result is used; with none, _about keeps its prior value, and
+            // with no value yet the version stays unparsed.
             VimApi.ObjectContent[] ocary = GetOcaryForProp("HostSystem", "config.product");
             List<VimApi.DynamicData> refs = GetPropsFromOCary(ocary, "config.product");
             if (refs.Count > 0)
             {
                 _about = (VimApi.AboutInfo) refs[0];
+            }
+            if (_about == null)
+            {
+                return;
             }
 
             string verStr = _about.version;

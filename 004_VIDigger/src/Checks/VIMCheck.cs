@@ -102,7 +102,8 @@ namespace VIDigger.Checks
             //retVal
             List<VimApi.DynamicData> dataReturn = new List<VimApi.DynamicData>();
 
-            for (int i = 0; i < ocary.Length; i++)
+            // A query that matches nothing returns no array.
+            for (int i = 0; ocary != null && i < ocary.Length; i++)
             {
                 oc = ocary[i];
                 moref = oc.obj;
