@@ -84,21 +84,26 @@ namespace Tests
         {
             string[] files = { "/etc/ntp.conf", "/etc/snmp/snmpd.conf", "/etc/modules.conf" };
             string[] laidOut = files.Select(File.ReadAllText).ToArray();
+            const string firewall = "/home/esxadmin/bin/esxcfg-firewall";
             try
             {
                 File.WriteAllText(files[0], "server 0.pool.ntp.org\n");
                 File.WriteAllText(files[1], "rocommunity s3cr3t\n# rocommunity public\n");
                 File.WriteAllText(files[2], "# alias usb-controller usb-uhci\n");
+                // a host without the firewall command prints no rules
+                File.Move(firewall, firewall + ".off");
 
-                Dictionary<string, DocPackage> packs = RunSshChecks("sshntp", "sshsnmp", "sshusbauto");
+                Dictionary<string, DocPackage> packs = RunSshChecks("sshntp", "sshsnmp", "sshusbauto", "sshfirewall");
 
-                Assert.Equal(new[] { "sshntp", "sshsnmp", "sshusbauto" }, packs.Keys.OrderBy(k => k));
-                Assert.All(packs.Values, p => Assert.Equal("", Var(p)));
+                Assert.Equal(new[] { "sshfirewall", "sshntp", "sshsnmp", "sshusbauto" }, packs.Keys.OrderBy(k => k));
+                Assert.Equal("unknownRules=", Var(packs["sshfirewall"]));
+                Assert.All(packs.Values.Where(p => p != packs["sshfirewall"]), p => Assert.Equal("", Var(p)));
             }
             finally
             {
                 for (int i = 0; i < files.Length; i++)
                     File.WriteAllText(files[i], laidOut[i]);
+                File.Move(firewall + ".off", firewall);
             }
         }
     }

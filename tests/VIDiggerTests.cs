@@ -49,7 +49,8 @@ namespace Tests
         [Fact]
         public void VimChecksReportWhatTheInventoryViolatesAndLeaveTheHardenedVmOut()
         {
-            Serve();
+            // test01 comes with no extra settings at all
+            Serve(xml => Regex.Replace(xml, "(<name>test01</name>.*?)<extraConfig>.*?</extraConfig>", "$1", RegexOptions.Singleline));
             Dictionary<string, DocPackage> packs = RunVimChecks();
 
             const string db = "rhel5Guest - Red Hat Enterprise Linux 5 (32-bit), ";
@@ -103,6 +104,8 @@ namespace Tests
                 Press(form, "btnTest");
                 Assert.DoesNotContain("host_network", File.ReadAllText("report.html"));
             }
+            // esx02 as an ESXi host, with no service console
+            Serve(xml => Regex.Replace(xml, "<object type=\"HostSystem\" id=\"host-10\">.*?</object>|<consoleVnic>.*?</consoleVnic>", "", RegexOptions.Singleline));
             Dictionary<string, DocPackage> packs = RunVimChecks();
             foreach (string id in new[] { "host_network", "host_dfltportgrp", "host_vlanid1", "host_firewall" })
             {
@@ -121,6 +124,22 @@ namespace Tests
         }
 
         [Fact]
+        public void AServerWithNoHostOrVmGivesNoFindings()
+        {
+            Serve(xml => Regex.Replace(xml, "<object type=\"(HostSystem|VirtualMachine)\".*?</object>", "", RegexOptions.Singleline));
+            VIMEngine engine = new VIMEngine("localhost", "esxadmin", "vmware");
+            // no host to read a version from
+            Assert.Equal(VIMEngine.ConnectStatus.ConnectInvalidESXVersion, engine.Start());
+
+            VIMCheckManager manager = new VIMCheckManager(true, engine.Service);
+            manager.CheckConfig = new CheckConfig(new string[0]);
+            manager.BeginChecks();
+            List<DocPackage> packs = manager.ProcessCheckResults();
+            Assert.Equal(18, packs.Count);
+            Assert.All(packs, p => Assert.Equal("", Var(p)));
+        }
+
+        [Fact]
         public void TheReportIncludesExactlyTheChecksWithFindingsAndFillsTheirPlaceholders()
         {
             DocPackage finding = new DocPackage();
@@ -130,12 +149,17 @@ namespace Tests
             finding.AddVar("desc", "mac", "<b>");
             DocPackage clean = new DocPackage();
             clean.AddId("sshusbauto");
+            DocPackage sample = new DocPackage();
+            sample.AddId("host_version_sample");
+            sample.AddVar("desc", "verMinor", "minor 5");
+            sample.AddVar("rec", "recVarExample", "Upgrade to 4.0.");
 
             Report report = new Report();
             report.LoadChecksXml();
-            string html = report.GenerateFinalReport("esx01.local", new List<DocPackage> { finding, clean });
+            string html = report.GenerateFinalReport("esx01.local", new List<DocPackage> { finding, clean, sample });
 
-            Assert.Equal(new[] { "host_network" }, Regex.Matches(html, "<h3>(.*?)</h3>").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Equal(new[] { "host_network", "host_version_sample" }, Regex.Matches(html, "<h3>(.*?)</h3>").Cast<Match>().Select(m => m.Groups[1].Value));
+            Assert.Contains("Upgrade to 4.0.", html);
             Assert.Contains("promiscuous mode (True), forged transmits (False) or MAC address changes (<b>)", html);
             Assert.Contains("esx01.local", html);
 

@@ -47,7 +47,7 @@ namespace VIDigger.Checks
                         int len = confEnd - i;
                         // A non-positive length means the finish marker came first or the start
                         // marker was absent (i is -1), so nothing is parsed.
-                        if (len > 0)
+                        if (i >= 0 && len > 0)
                         {
                             char[] tokDelim = new char[1];
                             tokDelim[0] = '\r';

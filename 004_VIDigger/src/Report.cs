@@ -145,9 +145,7 @@ namespace VIDigger
                     // handle recommendation vars
                     if ((recNode != null) && (includeNode == true))
                     {
-                        // The recommendation is filled from DescriptionVars, not from a separate
-                        // set of values.
-                        foreach (KeyValuePair<string, string> kv in dp.DescriptionVars)
+                        foreach (KeyValuePair<string, string> kv in dp.RecommendationVars)
                         {
 
                             recNode.InnerXml =
@@ -205,11 +203,9 @@ namespace VIDigger
             
             // iterate over all check nodes, and process variables in strings
             XmlNodeList list1 = checks.SelectNodes("/*/*/check");
-            // This is declared outside the loop, so once a check id matches, every later check is
-            // filled as well.
-            bool includeNode = false;
             foreach (XmlNode n in list1)
             {
+                bool includeNode = false;
 
                 // iterate over all child nodes
                 XmlNodeList list2 = n.SelectNodes("*");

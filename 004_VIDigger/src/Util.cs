@@ -124,7 +124,7 @@ namespace VIDigger
                 }
             else
                 {
-                machines = null;
+                return new VirtualMachineConfigInfo[0];
                 }
             // Copies the matches into a typed array. Input with no matching properties gives an
             // empty array.

@@ -71,6 +71,9 @@ namespace VIDigger.Checks
 
                         //split buffer into lines, depending on platform - \r\n or \r...
                         int diff = finishedPos - startedPos;
+                        // Without the started marker before the finished one there is nothing to read.
+                        if (startedPos < 0 || diff < 0)
+                            break;
                         // Splitting on '\r' alone leaves a leading '\n' on lines from "\r\n"
                         // output. Contains still matches those lines.
                         string[] lines = buffer.Substring(startedPos,diff).Split('\r');

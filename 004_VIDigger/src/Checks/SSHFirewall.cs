@@ -53,11 +53,15 @@ namespace VIDigger.Checks
                         int stopPos = lastReadBuffer.LastIndexOf("vidigger.finished." + Name);
                         found = true;
                         int subStrLength = stopPos - startPos;
+                        // Without the started marker before the finished one there is nothing to read.
+                        if (startPos < 0 || subStrLength < 0)
+                            break;
 
                         string readData = lastReadBuffer.Substring(startPos, subStrLength);
                         // Only the part from "Opened ports:" onward is parsed, so earlier output
-                        // lines are ignored.
-                        string data = readData.Substring(readData.IndexOf("Opened ports:"));
+                        // lines are ignored. Output without that heading lists no open ports.
+                        int openedPos = readData.IndexOf("Opened ports:");
+                        string data = (openedPos >= 0) ? readData.Substring(openedPos) : "";
 
                         // loop through result lines
                         string[] dataLines = data.Split('\r', '\n');

@@ -63,6 +63,9 @@ namespace VIDigger.Checks
                         
                         //split buffer into lines, depending on platform - \r\n or \r...
                         int diff = finishedPos - startedPos;
+                        // Without the started marker before the finished one there is nothing to read.
+                        if (startedPos < 0 || diff < 0)
+                            break;
                         string subStr = buffer.Substring(startedPos, diff);
                         // This splits on both '\r' and '\n' so the count stands on its own line.
                         string[] lines = subStr.Split('\r', '\n');

@@ -66,9 +66,9 @@ namespace VIDigger.Checks
                         found = true;
                         int subStrLength = stopPos - startPos;
 
-                        // The length is positive only when the started marker text comes before
-                        // the finished marker text.
-                        if (subStrLength > 0)
+                        // The started marker must be there, and its text must come before the
+                        // finished marker text.
+                        if (startPos >= 0 && subStrLength > 0)
                         {
                             string data = lastReadBuffer.Substring(startPos, subStrLength);
                             string[] dataLines = data.Split('\r');

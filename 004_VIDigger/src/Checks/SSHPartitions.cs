@@ -57,6 +57,9 @@ namespace VIDigger.Checks
                         int stopPos = lastReadBuffer.LastIndexOf("vidigger.finished." + Name);
                         found = true;
                         int subStrLength = stopPos - startPos;
+                        // Without the started marker before the finished one there is nothing to read.
+                        if (startPos < 0 || subStrLength < 0)
+                            break;
 
                         string data = lastReadBuffer.Substring(startPos, subStrLength);
                         string[] dataLines = data.Split('\r');

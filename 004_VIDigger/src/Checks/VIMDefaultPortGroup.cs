@@ -51,7 +51,7 @@ namespace VIDigger.Checks
                 // The service console port group is taken from the first console vNIC only. With
                 // no console vNIC the name stays empty and matching a port group with an empty
                 // name is unlikely.
-                if (_network.consoleVnic.Length > 0)
+                if (_network.consoleVnic != null && _network.consoleVnic.Length > 0)
                     serviceConsolePortGroupStr = _network.consoleVnic[0].portgroup;
 
                 HostPortGroup serviceConsolePortGroup = null;

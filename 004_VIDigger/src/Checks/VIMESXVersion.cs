@@ -46,6 +46,9 @@ namespace VIDigger.Checks
 
             if (results.Count > 0)
                 _about = (VimApi.AboutInfo)results[0];
+            // With no host, both parts stay 0.
+            if (_about == null)
+                return;
 
             // Example: "4.1.0" gives major 4 and minor 1. With fewer than two dot-separated parts,
             // both stay 0.
@@ -65,7 +68,7 @@ namespace VIDigger.Checks
         public override DocPackage ProcessResults()
         {
             VIDigger.ViLog.Instance.Log(
-                String.Format("[esxversion]: ESX Version_: {0}", _about.version)
+                String.Format("[esxversion]: ESX Version_: {0}", (_about != null) ? _about.version : "")
                 );
 
             // Only logs the version. No package is returned, so the version never reaches the

@@ -6,7 +6,7 @@ namespace VIDigger.Checks
 {
     class VMConfig : VIMCheck
     {
-        protected VimApi.VirtualMachineConfigInfo[] _vmConfigs = null;
+        protected VimApi.VirtualMachineConfigInfo[] _vmConfigs = new VimApi.VirtualMachineConfigInfo[0];
         protected VimApi.ObjectContent[] _objectContent = null;
         protected List<string> _guestsWithFeature;
 
@@ -132,6 +132,9 @@ namespace VIDigger.Checks
                 for (int q = 0; q < infoConfigs.Count; q++)
                 {
                     vmConfigInfoAry[q] = (VimApi.VirtualMachineConfigInfo)infoConfigs[q];
+                    // A guest with no extra settings comes without the array; the checks read it empty.
+                    if (vmConfigInfoAry[q].extraConfig == null)
+                        vmConfigInfoAry[q].extraConfig = new VimApi.OptionValue[0];
                 }
             }
             else

@@ -18,9 +18,8 @@ namespace VIDigger.Checks
             this.DisplayName = "Disk Shrink Enabled";
            
 
-            // This is true from construction on, so ProcessResults always adds the "affected"
-            // variable, even when the list is empty.
-            _diskShrinkable = true;
+            // Set once a VM matches; only then does ProcessResults add the "affected" variable.
+            _diskShrinkable = false;
             
         }
         public bool DiskShrinkable

@@ -15,9 +15,8 @@ namespace VIDigger.Checks
             this.Name = "vmisolation_connectable";
             this.DisplayName = "Connectable Devices Enabled";
 
-            // This is set from construction on, so the "affected" variable is always added, even
-            // when no VM matched.
-            _devicesConnectable = true;
+            // Set once a VM matches; only then is the "affected" variable added.
+            _devicesConnectable = false;
 
             
         }

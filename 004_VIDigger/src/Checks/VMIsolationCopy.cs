@@ -70,9 +70,10 @@ namespace VIDigger.Checks
                         }
                     }
                 }
-            // Stays null when no guest is affected. Otherwise it holds comma-separated guestIds,
-            // so two affected guests give "id1,id2".
-            docs.AddVar("aff", "affectedCopy", guests);
+            // Stays null when no guest is affected, and then no variable is added. Otherwise it
+            // holds comma-separated guestIds, so two affected guests give "id1,id2".
+            if (guests != null)
+                docs.AddVar("aff", "affectedCopy", guests);
             return docs;
             }
 

@@ -39,7 +39,8 @@ namespace VIDigger.Checks
                         }
                     }
                 }
-            docs.AddVar("aff", "affectedPaste", guests);
+            if (guests != null)
+                docs.AddVar("aff", "affectedPaste", guests);
             return docs;
             }
 
