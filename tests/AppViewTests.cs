@@ -60,27 +60,40 @@ namespace Tests
         }
 
         [Fact]
-        public void TheSetupScreenRefusesAnEmptyUserNameOrPassword()
+        public void TheSetupScreenRefusesAnEmptyPasswordOrABadAddressAndKeepsTheLoadedSettings()
         {
             StandIn.Configure("http://localhost/", "esxadmin", "vmware");
+            StoreOneVm();
             ConfigureTool form = ConfigureTool.getConfigureTool();
-            Field<TextBox>(form, "webAdressText").Text = "http://esx-other.local/";
-            Field<TextBox>(form, "passwordText").Text = "";
-            string shown = null;
-            EventHandler closeMessage = null;
-            closeMessage = delegate
+            List<string> shown = new List<string>();
+            EventHandler closeMessage = delegate
             {
                 Form message = Application.OpenForms.Cast<Form>().LastOrDefault();
                 if (message == null) return;
-                Application.Idle -= closeMessage;
-                shown = message.Text;
+                shown.Add(message.Text);
                 message.Close();
             };
             Application.Idle += closeMessage;
-
-            Assert.False((bool)form.GetType().GetMethod("saveConfig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
-            Assert.Equal("Error saving the configuration", shown);
+            try
+            {
+                Field<TextBox>(form, "webAdressText").Text = "http://esx-other.local/";
+                Field<TextBox>(form, "passwordText").Text = "";
+                Assert.False((bool)form.GetType().GetMethod("saveConfig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
+                Field<TextBox>(form, "webAdressText").Text = "not an address";
+                Field<TextBox>(form, "passwordText").Text = "vmware";
+                Assert.False((bool)form.GetType().GetMethod("saveConfig", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(form, null));
+            }
+            finally
+            {
+                Application.Idle -= closeMessage;
+            }
+            Assert.Equal(new[] { "Error saving the configuration", "Error saving the configuration" }, shown);
             Assert.Equal("http://localhost/", AppViewConfig.loadConfig().urlAdress);
+
+            // back to the saved address: the host has not changed, so the data stays
+            Field<TextBox>(form, "webAdressText").Text = "http://localhost/";
+            Assert.Throws<TargetInvocationException>(() => Call(form, "turnOffButton_Click"));
+            Assert.Single(AppViewStorage.loadData().vmInfo);
         }
 
         private static Dictionary<string, VmAppViewState> TodaysStates(List<VmData> vms, List<VmData> selected)
@@ -119,6 +132,19 @@ namespace Tests
             AppViewConfig.saveConfig(config);
             states = TodaysStates(vms, state.selectedVms);
             Assert.Equal(VmAppViewState.WasteAlarm, states["db01"]);
+
+            // the grid: each strip shows its VM's stored days; a shorter list leaves fewer strips
+            ucVmStateControl grid = new ucVmStateControl(30, vms);
+            grid.VMs = vms;
+            ucVMStateStrip first = grid.Controls.OfType<ucVMStateStrip>().First();
+            Assert.Equal(states[vms[0].Name], ((ucVMState)first.Controls[first.Controls.Count - 1]).vmDateData.State);
+            grid.VMs = vms.Take(1).ToList();
+            Assert.Single(grid.Controls.OfType<ucVMStateStrip>());
+            grid.SelectDefaultState(true);
+
+            // without settings, the default limits
+            System.IO.File.Delete(AppViewConfig.getDefaultConfigFileName());
+            Assert.Equal(VmAppViewState.PerfAlarm, TodaysStates(vms, state.selectedVms)["db01"]);
         }
 
         [Fact]

@@ -38,9 +38,11 @@ namespace AppView
         {
             //one-pixel wide border
             Rectangle BorderRect1 = new Rectangle(0, 0, panel.Width, panel.Height);
-            // Only the outer pixel ring is repainted, so the inner ring from drawAppBorder stays
-            // visible.
             ControlPaint.DrawBorder(graphics, BorderRect1, panel.BackColor, ButtonBorderStyle.Solid);
+
+            //and the second one that drawAppBorder draws
+            Rectangle BorderRect2 = new Rectangle(1, 1, panel.Width - 2, panel.Height - 2);
+            ControlPaint.DrawBorder(graphics, BorderRect2, panel.BackColor, ButtonBorderStyle.Solid);
         }
 
         //Draw border around textbox

@@ -521,7 +521,8 @@ namespace AppView
                     throw new Exception("Empty user name or password");
                 }
 
-                config = new ConfigOptions();
+                // Built apart, so a failed save leaves the loaded settings as they were.
+                ConfigOptions config = new ConfigOptions();
 
                 config.userName = userNameText.Text;
                 config.password = ConfigOptions.encryptString(passwordText.Text);
@@ -598,6 +599,7 @@ namespace AppView
                 }
 
                 AppViewConfig.saveConfig(config);
+                ConfigureTool.config = config;
 
                 error = true;
             }

@@ -83,11 +83,19 @@ namespace AppView
         {
             Dictionary<ResourceType, IResLimit> rtn = new Dictionary<ResourceType, IResLimit>();
 
-            // Any load error is swallowed and returns a partial or empty table, so later lookups
-            // can throw.
+            // Settings that cannot be read give the default limits, as a missing value does.
             try
             {
-                ConfigOptions cfg = AppViewConfig.loadConfig();
+                ConfigOptions cfg = null;
+                try
+                {
+                    cfg = AppViewConfig.loadConfig();
+                }
+                catch (Exception)
+                {
+                }
+                if (cfg == null)
+                    cfg = new ConfigOptions();
                 if (cfg != null)
                 {
                     // Missing config values fall back to defaults. All four utilisation resources

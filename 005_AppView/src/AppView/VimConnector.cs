@@ -198,9 +198,10 @@ namespace AppView
                                         hardware.cpuInfo.numCpuCores,
                                         VCSummary.formatValue(hardware.memorySize, VCSummary.MEMORY_UNIT)
                                         ));
-                                    // Only the per-core clock is stored on the host. The capacity
-                                    // and per-VM calculations later multiply it themselves.
+                                    // The per-core clock and the core count are stored on the host.
+                                    // The capacity and per-VM calculations multiply them themselves.
                                     hostDetails.CpuHz = hardware.cpuInfo.hz;
+                                    hostDetails.CpuCores = hardware.cpuInfo.numCpuCores;
                                     r.HostCpuPkgs += hardware.cpuInfo.numCpuPackages;
                                     r.HostCpuCores += hardware.cpuInfo.numCpuCores;
                                     // Total host CPU capacity is the per-core clock multiplied by
@@ -540,11 +541,11 @@ namespace AppView
                             // 100 GB host, 40 GB used by 4 VMs gives (80 - 40) * 4 / 40 = 4 more
                             // VMs. A host with no measured usage contributes 0.
                             int hostMemVmLimit = (int)Math.Truncate(hostDetails.MemoryBytesUsed != 0 ? ((0.01 * collectionParams.MaxUtil * hostDetails.MemoryBytes) - hostDetails.MemoryBytesUsed) * hostDetails.PoweredOnVms / hostDetails.MemoryBytesUsed : 0);
-                            // The same estimate for CPU. CpuHz here is the per-core clock, not the
-                            // host's total capacity. Example: MaxUtil 80, a 2 GHz clock, 0.5 GHz
-                            // used by 2 VMs gives (1.6 - 0.5) * 2 / 0.5 = 4.4, which truncates to
-                            // 4.
-                            int hostCpuVmLimit = (int)Math.Truncate(hostDetails.CpuHzUsed != 0 ? ((0.01 * collectionParams.MaxUtil * hostDetails.CpuHz) - hostDetails.CpuHzUsed) * hostDetails.PoweredOnVms / hostDetails.CpuHzUsed : 0);
+                            // The same estimate for CPU, against the host's total capacity: the
+                            // per-core clock times the cores. Example: MaxUtil 80, a 1 GHz clock on
+                            // 2 cores, 0.5 GHz used by 2 VMs gives (1.6 - 0.5) * 2 / 0.5 = 4.4, which
+                            // truncates to 4.
+                            int hostCpuVmLimit = (int)Math.Truncate(hostDetails.CpuHzUsed != 0 ? ((0.01 * collectionParams.MaxUtil * hostDetails.CpuHz * hostDetails.CpuCores) - hostDetails.CpuHzUsed) * hostDetails.PoweredOnVms / hostDetails.CpuHzUsed : 0);
                             // A host can take only as many VMs as its scarcer resource allows. A
                             // negative result, meaning the host is already over target, is clamped
                             // to 0 on the next line so it cannot reduce the total.

@@ -15,6 +15,7 @@ namespace AppView
     internal class HostDetails
     {
         private long cpuHz;
+        private long cpuCores;
         private long memoryBytes;
         private long ioLatency;
         private long cpuHzUsed;
@@ -42,6 +43,12 @@ namespace AppView
         {
             get { return cpuHz; }
             set { cpuHz = value; }
+        }
+
+        public Int64 CpuCores
+        {
+            get { return cpuCores; }
+            set { cpuCores = value; }
         }
 
         public Int64 MemoryBytes

@@ -897,6 +897,13 @@ namespace AppView
             System.Windows.Forms.Application.Restart();
         }
 
+        // The shared state and the controls that show it are changed on the UI thread only.
+        private void runOnUiThread(ResDel work)
+        {
+            if (this.InvokeRequired) this.Invoke(work);
+            else work();
+        }
+
         private string getAddress()
         {
             string addr = "";
@@ -937,18 +944,21 @@ namespace AppView
             try
             {
                 AppViewData data = AppViewStorage.loadData();
-                try
+                runOnUiThread(delegate
                 {
-                    this.SuspendLayout();
-                    // Replaces the shared static state. Passing vmStates.VMs lets existing VmData
-                    // objects be reused.
-                    vmDataState = new VmDataState();
-                    vmDataState.fillFromAppViewData(data, vmStates.VMs);
-                }
-                finally
-                {
-                    this.ResumeLayout();
-                }
+                    try
+                    {
+                        this.SuspendLayout();
+                        // Replaces the shared static state. Passing vmStates.VMs lets existing
+                        // VmData objects be reused.
+                        vmDataState = new VmDataState();
+                        vmDataState.fillFromAppViewData(data, vmStates.VMs);
+                    }
+                    finally
+                    {
+                        this.ResumeLayout();
+                    }
+                });
                 reportActivity();
                 mainForm.hasNewData = true;
             }
@@ -956,14 +966,14 @@ namespace AppView
             {
                 // On failure the state is filled from empty data, so reused VMs keep only today's
                 // last entry.
-                vmDataState.fillFromAppViewData(new AppViewData(), vmStates.VMs);
+                runOnUiThread(delegate { vmDataState.fillFromAppViewData(new AppViewData(), vmStates.VMs); });
                 setStatusMessage(this.GetSocketExceptionString(), true);
             }
 
             // loadingData is cleared after both success and failure so the loading animation
             // stops.
             loadingData = false;
-            this.vmStates.SelectDefaultState(true);
+            runOnUiThread(delegate { this.vmStates.SelectDefaultState(true); });
         }
 
         #region vmSelections

@@ -87,6 +87,7 @@ namespace AppView
             do
             {
                 ucVMState matchingControl = null;
+                VmDateData storedData = null;
                 d = dateFrom.AddDays(i);
                 for (int j = 0; j < vm.DateStates.Count; j++)
                 {
@@ -94,6 +95,7 @@ namespace AppView
                     // any, is given that new data.
                     if (VmInfo.dateEquals(vm.DateStates[j].Date, d))
                     {
+                        storedData = vm.DateStates[j];
                         foreach (object o in Controls)
                         {
                             ucVMState state = (ucVMState)o;
@@ -123,11 +125,11 @@ namespace AppView
                     }
                 }
 
-                // Days with no button yet get a new one in the Unknown state, with its clicks
-                // forwarded through this strip.
+                // Days with no button yet get a new one with the stored state, or else in the
+                // Unknown state, with its clicks forwarded through this strip.
                 if (matchingControl == null)
                 {
-                    matchingControl = new ucVMState(new VmDateData(VmAppViewState.Unknown, vm, d.Date));
+                    matchingControl = new ucVMState(storedData != null ? storedData : new VmDateData(VmAppViewState.Unknown, vm, d.Date));
                     Controls.Add(matchingControl);
                     matchingControl.VmClick += new EventHandler(this.ctrlState_VmClick);
                 }
@@ -159,7 +161,7 @@ namespace AppView
                     if (selectedDate.Date == matchingControl.vmDateData.Date.Date)
                     {
                         matchingControl.SelectVmState();
-                        VmClick(matchingControl, new VmClickEventArgs((int)this.Tag));
+                        ctrlState_VmClick(matchingControl, EventArgs.Empty);
                     }
                 }
             } while (!VmInfo.dateEquals(d, dateTo));
@@ -167,10 +169,12 @@ namespace AppView
         }
 
         /// <summary>
-        /// Forwards a button click with the row index held in Tag, or -1 when Tag is not an int.
+        /// Forwards a button click, if anyone listens, with the row index held in Tag, or -1 when
+        /// Tag is not an int.
         /// </summary>
         private void ctrlState_VmClick(object sender, EventArgs e)
         {
+            if (VmClick == null) return;
             if (this.Tag != null && this.Tag is int)
             {
               

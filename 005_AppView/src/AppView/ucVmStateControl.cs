@@ -108,7 +108,7 @@ namespace AppView
 
         void checker_VmStateChanged(object sender, EventArgs e)
         {
-            VmStateChanged(sender, e);
+            if (VmStateChanged != null) VmStateChanged(sender, e);
         }
 
         public IStateChecker Checker
@@ -183,7 +183,7 @@ namespace AppView
 
                     currentRow = 0;
 
-                    VmClick(state, new EventArgs());
+                    if (VmClick != null) VmClick(state, new EventArgs());
                     break;
                 }
             }
@@ -245,6 +245,13 @@ namespace AppView
                         Controls.Add(a);
                     }
                 }
+
+                // Strips past the rows of a shorter list go.
+                for (int i = strips.Count - 1; i >= rows; i--)
+                {
+                    strips[i].Dispose();
+                    strips.RemoveAt(i);
+                }
             }
             finally
             {
@@ -276,7 +283,7 @@ namespace AppView
                 currentRow = -1;
             }
 
-            VmClick(sender, e);
+            if (VmClick != null) VmClick(sender, e);
         }
 
         void CheckVmStates()
