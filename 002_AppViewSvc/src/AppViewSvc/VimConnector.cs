@@ -277,7 +277,7 @@ namespace AppViewSvc
               {
                 new string[]
                 {
-                   "HostSystem", "hardware", "datastore"
+                   "HostSystem", "hardware", "datastore", "summary.config"
                 }
               };
 
@@ -307,6 +307,10 @@ namespace AppViewSvc
                   else if (dynProp.name.Equals("datastore"))
                   {
                     ds = (ManagedObjectReference[])dynProp.val;
+                  }
+                  else if (dynProp.name.Equals("summary.config"))
+                  {
+                    cfg = (HostConfigSummary)dynProp.val;
                   }
                 }
 
