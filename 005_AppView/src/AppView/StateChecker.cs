@@ -83,42 +83,34 @@ namespace AppView
         {
             Dictionary<ResourceType, IResLimit> rtn = new Dictionary<ResourceType, IResLimit>();
 
-            // Settings that cannot be read give the default limits, as a missing value does.
+            ConfigOptions cfg = null;
             try
             {
-                ConfigOptions cfg = null;
-                try
-                {
-                    cfg = AppViewConfig.loadConfig();
-                }
-                catch (Exception)
-                {
-                }
-                if (cfg == null)
-                    cfg = new ConfigOptions();
-                if (cfg != null)
-                {
-                    // Missing config values fall back to defaults. All four utilisation resources
-                    // share one max and min pair.
-                    int min = (int)ConfigOptions.parseValue(
-                        cfg.minUtilization, ConfigOptions.MIN_UTIL_DEFAULT);
-                    int max = (int)ConfigOptions.parseValue(
-                        cfg.maxUtilization, ConfigOptions.MAX_UTIL_DEFAULT);
-                    int latency = (int)ConfigOptions.parseValue(cfg.maxLatency, ConfigOptions.LATENCY_DEFAULT);
-                    
-                    // util
-                    rtn.Add(ResourceType.CPU, new ResLimit(max, min));
-                    rtn.Add(ResourceType.Memory, new ResLimit(max, min));
-                    rtn.Add(ResourceType.Storage, new ResLimit(max, min));
-                    rtn.Add(ResourceType.Network, new ResLimit(max, min));
-
-                    // latency
-                    rtn.Add(ResourceType.DiskIO, new ResLimit(latency));
-                }
+                cfg = AppViewConfig.loadConfig();
             }
             catch (Exception)
             {
             }
+            // Settings that cannot be read give the default limits, as a missing value does.
+            if (cfg == null)
+                cfg = new ConfigOptions();
+
+            // Missing config values fall back to defaults. All four utilisation resources
+            // share one max and min pair.
+            int min = (int)ConfigOptions.parseValue(
+                cfg.minUtilization, ConfigOptions.MIN_UTIL_DEFAULT);
+            int max = (int)ConfigOptions.parseValue(
+                cfg.maxUtilization, ConfigOptions.MAX_UTIL_DEFAULT);
+            int latency = (int)ConfigOptions.parseValue(cfg.maxLatency, ConfigOptions.LATENCY_DEFAULT);
+
+            // util
+            rtn.Add(ResourceType.CPU, new ResLimit(max, min));
+            rtn.Add(ResourceType.Memory, new ResLimit(max, min));
+            rtn.Add(ResourceType.Storage, new ResLimit(max, min));
+            rtn.Add(ResourceType.Network, new ResLimit(max, min));
+
+            // latency
+            rtn.Add(ResourceType.DiskIO, new ResLimit(latency));
 
             return rtn;
         }
