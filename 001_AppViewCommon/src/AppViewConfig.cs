@@ -172,11 +172,11 @@ public class ConfigOptions {
 	 */
 	public static long parseValue (String value, long defaultValue) {
 
-		long flag = 0;
-		if (!long.TryParse (value, out flag)) {
-			flag = defaultValue;
+		long result = 0;
+		if (!long.TryParse (value, out result)) {
+			result = defaultValue;
 		}
-		return flag;
+		return result;
 	}
 
 	/* 

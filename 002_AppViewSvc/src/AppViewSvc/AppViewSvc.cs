@@ -210,7 +210,7 @@ namespace AppViewSvc
           logEvent("Collect. Loading data from VC or ESX failed", true);
         }
       }
-      catch (global::System.Exception e)
+      catch (Exception e)
       {
 		logEvent(String.Format("Collect. Error collecting and patching data: {0}.\n\tStack - {1}", e.Message, e.StackTrace), true);
       }
@@ -242,7 +242,7 @@ namespace AppViewSvc
         }
         logEvent("Exit immediate collect thread", true);
       }
-      catch (global::System.Exception e)
+      catch (Exception e)
       {
 		logEvent(String.Format("Error in immediate collect thread: {0}.\n\tStack - {1}", e.Message, e.StackTrace), true);
       }

@@ -116,19 +116,19 @@ namespace AppViewSvc
           logEvent("*** Start collecting datacenter info ***");
 
           // datacenters
-          string[][] HostInfos = {
+          string[][] props = {
               new string[]
               {
                  "Datacenter", "name"
               }
           };
           // Each inner array is a managed object type followed by the properties to fetch for it.
-          ObjectContent[] hostObjects = ci.SvcUtil.getContentsRecursively(null, null, HostInfos, true);
-          if (hostObjects != null)
+          ObjectContent[] objects = ci.SvcUtil.getContentsRecursively(null, null, props, true);
+          if (objects != null)
           {
-            foreach (ObjectContent hostObject in hostObjects)
+            foreach (ObjectContent o in objects)
             {
-              DynamicProperty[] dynProps = hostObject.propSet;
+              DynamicProperty[] dynProps = o.propSet;
               if (dynProps != null)
               {
                 foreach (DynamicProperty dynProp in dynProps)
@@ -143,7 +143,7 @@ namespace AppViewSvc
               // "ha-datacenter" is the id of the implicit datacenter a standalone ESX host
               // exposes. Skipping it makes a direct ESX connection count zero datacenters,
               // although its name is still logged.
-              if ( !hostObject.obj.Value.Equals("ha-datacenter") )
+              if ( !o.obj.Value.Equals("ha-datacenter") )
               {
                 appViewData.summary.dataCenters++;
               }
@@ -156,19 +156,19 @@ namespace AppViewSvc
 
           // resource pools
           // get the name and parent properties of all resource pools, then filter resourcepools which are ComputeResources (e.g. composite hosts)
-          HostInfos = new string[][]
+          props = new string[][]
               {
                 new string[]
                 {
                    "ResourcePool",  "parent", "name"
                 }
               };
-          hostObjects = ci.SvcUtil.getContentsRecursively(null, null, HostInfos, true);
-          if (hostObjects != null)
+          objects = ci.SvcUtil.getContentsRecursively(null, null, props, true);
+          if (objects != null)
           {
-            foreach (ObjectContent hostObject in hostObjects)
+            foreach (ObjectContent o in objects)
             {
-              DynamicProperty[] dynProps = hostObject.propSet;
+              DynamicProperty[] dynProps = o.propSet;
               if (dynProps != null)
               {
                 ManagedObjectReference parentRef = null;
@@ -201,17 +201,17 @@ namespace AppViewSvc
           logEvent("*** Start collecting cluster info ***");
 
           // clusters
-          HostInfos = new string[][]
+          props = new string[][]
               {
                 new string[]
                 {
                    "ClusterComputeResource",  "name"
                 }
               };
-          hostObjects = ci.SvcUtil.getContentsRecursively(null, null, HostInfos, true);
+          objects = ci.SvcUtil.getContentsRecursively(null, null, props, true);
           
           // Only the number of returned objects is used; the requested names are never read.
-          appViewData.summary.clusters = hostObjects == null ? 0 : hostObjects.Length;
+          appViewData.summary.clusters = objects == null ? 0 : objects.Length;
           logEvent(String.Format("Found {0} clusters", appViewData.summary.clusters));
 
           logEvent("*** Finished collecting cluster info ***");
@@ -221,23 +221,23 @@ namespace AppViewSvc
           Dictionary<String, String> datastores = new Dictionary<string, string>();
           logEvent("*** Start collecting datastore info ***");
 
-          HostInfos = new string[][]
+          props = new string[][]
               {
                 new string[]
                 {
                    "Datastore",  "summary"
                 }
               };
-          hostObjects = ci.SvcUtil.getContentsRecursively(null, null, HostInfos, true);
+          objects = ci.SvcUtil.getContentsRecursively(null, null, props, true);
           
-          appViewData.summary.dataStores = hostObjects == null ? 0 : hostObjects.Length;
+          appViewData.summary.dataStores = objects == null ? 0 : objects.Length;
           logEvent(String.Format("Found {0} datastores", appViewData.summary.dataStores));
 
-          if (hostObjects != null)
+          if (objects != null)
           {
-            foreach (ObjectContent hostObject in hostObjects)
+            foreach (ObjectContent o in objects)
             {
-              DynamicProperty[] dynProps = hostObject.propSet;
+              DynamicProperty[] dynProps = o.propSet;
               DatastoreSummary ds = null;
               if (dynProps != null)
               {
@@ -259,7 +259,7 @@ namespace AppViewSvc
                   // Keyed by datastore managed object id so the host section can match its
                   // datastore references. Add throws on a repeated id, which would end the whole
                   // run through the outer catch.
-                  datastores.Add(hostObject.obj.Value, ds.type);
+                  datastores.Add(o.obj.Value, ds.type);
                 }
               }
             }
@@ -273,7 +273,7 @@ namespace AppViewSvc
           Dictionary<String, HostDetails> hostDetails = new Dictionary<string, HostDetails>();
           logEvent("*** Start collecting host info ***");
           
-          HostInfos = new string[][]
+          props = new string[][]
               {
                 new string[]
                 {
@@ -281,16 +281,16 @@ namespace AppViewSvc
                 }
               };
 
-          hostObjects = ci.SvcUtil.getContentsRecursively(null, null, HostInfos, true);
+          objects = ci.SvcUtil.getContentsRecursively(null, null, props, true);
 
-          appViewData.summary.hosts = hostObjects == null ? 0 : hostObjects.Length;
+          appViewData.summary.hosts = objects == null ? 0 : objects.Length;
           logEvent(String.Format("Found {0} hosts", appViewData.summary.hosts));
 
-          if (hostObjects != null)
+          if (objects != null)
           {
-            foreach (ObjectContent hostObject in hostObjects)
+            foreach (ObjectContent o in objects)
             {
-              DynamicProperty[] dynProps = hostObject.propSet;
+              DynamicProperty[] dynProps = o.propSet;
               HostHardwareInfo hw = null;
               ManagedObjectReference[] ds = null;
               HostConfigSummary cfg = null;
@@ -299,7 +299,6 @@ namespace AppViewSvc
               {
                 foreach (DynamicProperty dynProp in dynProps)
                 {
-                  string name = dynProp.name;
                   if (dynProp.name.Equals("hardware"))
                   {
                     hw = (HostHardwareInfo)dynProp.val;
@@ -316,7 +315,7 @@ namespace AppViewSvc
 
                 HostDetails hd = new HostDetails();
 
-                string hostName = (cfg == null) ? "" : (string)cfg.name;
+                string hostName = (cfg == null) ? "" : cfg.name;
 
                 if (hw != null)
                 {
@@ -332,7 +331,7 @@ namespace AppViewSvc
                 }
 
 
-                bool nalone = false;
+                bool hasNonNfsStorage = false;
                 // Datastore ids missing from the datastores lookup are ignored. A host with no
                 // known non-NFS datastore keeps IoLatency at its default and makes no performance
                 // query.
@@ -343,21 +342,21 @@ namespace AppViewSvc
                     string type;
                     if (datastores.TryGetValue(ds[i].Value, out type) && !type.Equals("NFS"))
                     {
-                      nalone = true;
+                      hasNonNfsStorage = true;
                       break;
                     }
                   }
                 }
 
-                logEvent(String.Format("\thost {0} non-NFS storages", nalone ? "has" : "does not have" ) );
-                if ( nalone )
+                logEvent(String.Format("\thost {0} non-NFS storages", hasNonNfsStorage ? "has" : "does not have" ) );
+                if ( hasNonNfsStorage )
                 {
                   // Interval 20 is the 20-second real-time sampling interval.
-                  hd.IoLatency = this.getMaxAverageMetricValue(ci, pm, hostObject.obj, latencyInfo, 20);
+                  hd.IoLatency = this.getMaxAverageMetricValue(ci, pm, o.obj, latencyInfo, 20);
                   logEvent(String.Format("\thost latency is {0} ms", hd.IoLatency));
                 }
                 // Keyed by host managed object id; VMs look their host up by runtime.host.
-                hostDetails.Add(hostObject.obj.Value, hd);
+                hostDetails.Add(o.obj.Value, hd);
               }
             }
           }
@@ -365,7 +364,7 @@ namespace AppViewSvc
 
           logEvent("*** Start collecting VM info ***");
           // vm performance stats
-          HostInfos = new string[][]
+          props = new string[][]
           {
             new string[]
             {
@@ -374,13 +373,13 @@ namespace AppViewSvc
             }
           };
 
-          hostObjects = ci.SvcUtil.getContentsRecursively(null, null, HostInfos, true);
+          objects = ci.SvcUtil.getContentsRecursively(null, null, props, true);
 
-          if (hostObjects != null)
+          if (objects != null)
           {
-            foreach (ObjectContent hostObject in hostObjects)
+            foreach (ObjectContent o in objects)
             {
-              DynamicProperty[] dynProps = hostObject.propSet;
+              DynamicProperty[] dynProps = o.propSet;
               bool poweredOn = false; // vm is powered on?
               bool isTemplate = false;
               ManagedObjectReference hostRef = null;
@@ -394,7 +393,6 @@ namespace AppViewSvc
               {
                 foreach (DynamicProperty dynProp in dynProps)
                 {
-                  string name = dynProp.name;
                   if (dynProp.name.Equals("config.template"))
                   {
                     isTemplate = (System.Boolean)dynProp.val;
@@ -457,7 +455,7 @@ namespace AppViewSvc
                 }
 
                 VmInfo vmInfo = new VmInfo();
-                vmInfo.id = hostObject.obj.Value;
+                vmInfo.id = o.obj.Value;
                 vmInfo.name = vmName;
                 vmInfo.poweredOn = poweredOn;
                 // CPU and memory share values are summed into one number. For example, 1000 CPU
@@ -508,8 +506,8 @@ namespace AppViewSvc
 
                 // Both queries run for every VM, including powered-off ones and templates. With no
                 // samples or no counter, the result is 0.
-                vmStats.cpuUsage = getMaxAverageMetricValue(ci, pm, hostObject.obj, cpuInfo, 20) * 1000 * 1000; // mHz per VM
-                vmStats.memUsage = getMaxAverageMetricValue(ci, pm, hostObject.obj, memInfo, 20) * 1024;    // KB per VM
+                vmStats.cpuUsage = getMaxAverageMetricValue(ci, pm, o.obj, cpuInfo, 20) * 1000 * 1000; // mHz per VM
+                vmStats.memUsage = getMaxAverageMetricValue(ci, pm, o.obj, memInfo, 20) * 1024;    // KB per VM
 
                 appViewData.summary.totalMemoryUtilized += (long)vmStats.memUsage;
                 appViewData.summary.totalCpuUtilized += (long)vmStats.cpuUsage;
@@ -561,7 +559,7 @@ namespace AppViewSvc
                 }
                 vmInfo.vmStats.Add(DateTime.Now, vmStats);
                 // Keyed by VM managed object id.
-                appViewData.addVmInfo(hostObject.obj.Value, vmInfo);
+                appViewData.addVmInfo(o.obj.Value, vmInfo);
               }
             }
           }
@@ -696,7 +694,7 @@ namespace AppViewSvc
         logEvent(String.Format("\tFinish Get Metric Value. Result = {0}", retVal));
 
       }
-      catch (global::System.Exception)
+      catch (Exception)
       {
         // Any failure is swallowed without logging and returns the maximum found so far, often 0.
         return retVal;
