@@ -51,20 +51,20 @@ namespace VIDigger.Checks
                         {
                             char[] tokDelim = new char[1];
                             tokDelim[0] = '\r';
-                            string[] lines1 = buf.Substring(i, len).Split(tokDelim);
-                            foreach (string line1 in lines1)
+                            string[] dataLines = buf.Substring(i, len).Split(tokDelim);
+                            foreach (string dataLine in dataLines)
                             {
-                                string line2 = line1.Trim();
+                                string dataLineTrimmed = dataLine.Trim();
                                 // Accepts a nine-character permission string followed by two
                                 // space-separated fields, matching the "perms owner group" output
                                 // of the awk command.
                                 Regex r = new Regex("[rwx\\-]{9}[ ].*[ ].*");
                                 //Parse the lines found between the vidigger.started & vidigger.finished lines
-                                if (r.IsMatch(line2))
+                                if (r.IsMatch(dataLineTrimmed))
                                 {
                                     char[] delim = new char[1];
                                     delim[0] = ' ';
-                                    string[] lineSplit = line2.Split(delim);
+                                    string[] lineSplit = dataLineTrimmed.Split(delim);
                                     // Names with embedded spaces give more than three fields and
                                     // the line is skipped.
                                     if (lineSplit.Length == 3)

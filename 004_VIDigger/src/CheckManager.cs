@@ -33,9 +33,8 @@ namespace VIDigger
             // _checks.
             get
             {
-                Dictionary<string, T>.KeyCollection Orders = _checks.Keys;
                 List<string> ret = new List<string>();
-                foreach (string key in Orders)
+                foreach (string key in _checks.Keys)
                 {
                     ret.Add(key);
                 }
@@ -160,7 +159,6 @@ namespace VIDigger
                 // dropped rather than added.
                 if (_cc.CheckEnabled(check.Value.Name))
                 {
-                    doc = null;
                     doc = check.Value.ProcessResults();
                     if (doc != null)
                         lstDoc.Add(doc);

@@ -69,36 +69,36 @@ namespace VIDigger
             }
 
             // iterate over all check nodes, and process variables in strings
-            XmlNodeList list1 = _checks.SelectNodes("/*/*/check");
+            XmlNodeList checkNodes = _checks.SelectNodes("/*/*/check");
       
             // Every package is matched against every check element found two levels below the
             // root. A check is filled only by a package that holds its id.
             foreach (DocPackage dp in docPackages)
             {
-                foreach (XmlNode n in list1)
+                foreach (XmlNode n in checkNodes)
                 {
 
                     bool includeNode = false;
 
                     // iterate over all child nodes
-                    XmlNodeList list2 = n.SelectNodes("*");
+                    XmlNodeList childNodes = n.SelectNodes("*");
                     XmlNode descNode = null;
                     XmlNode affNode = null;
                     XmlNode recNode = null;
-                    foreach (XmlNode n2 in list2)
+                    foreach (XmlNode child in childNodes)
                     {
 
-                        if (n2.Name.CompareTo("description") == 0)
-                            descNode = n2;
-                        if (n2.Name.CompareTo("affected") == 0)
-                            affNode = n2;
-                        if (n2.Name.CompareTo("recommendation") == 0)
-                            recNode = n2;
+                        if (child.Name.CompareTo("description") == 0)
+                            descNode = child;
+                        if (child.Name.CompareTo("affected") == 0)
+                            affNode = child;
+                        if (child.Name.CompareTo("recommendation") == 0)
+                            recNode = child;
                         // find current check by <id>, .. <check><id>
 
-                        if (n2.Name.CompareTo("id") == 0)
+                        if (child.Name.CompareTo("id") == 0)
                         {
-                            if (dp.HasId(n2.InnerText.Trim()))
+                            if (dp.HasId(child.InnerText.Trim()))
                             {
                                 includeNode = true;
                             }
@@ -191,9 +191,9 @@ namespace VIDigger
 
             ViLog.Instance.Log("\r\n\r\n\r\n-----------------------------------------\r\n\r\n");
 
-            DocPackage dp1 = new DocPackage();
-            dp1.AddId("vmisolation_copy");
-            dp1.AddVar("aff", "affectedCopy", "Super Cool Virtual Machine");
+            DocPackage dp = new DocPackage();
+            dp.AddId("vmisolation_copy");
+            dp.AddVar("aff", "affectedCopy", "Super Cool Virtual Machine");
             
             // load checks xml
             XmlDocument checks = new XmlDocument();
@@ -202,30 +202,30 @@ namespace VIDigger
            
             
             // iterate over all check nodes, and process variables in strings
-            XmlNodeList list1 = checks.SelectNodes("/*/*/check");
-            foreach (XmlNode n in list1)
+            XmlNodeList checkNodes = checks.SelectNodes("/*/*/check");
+            foreach (XmlNode n in checkNodes)
             {
                 bool includeNode = false;
 
                 // iterate over all child nodes
-                XmlNodeList list2 = n.SelectNodes("*");
+                XmlNodeList childNodes = n.SelectNodes("*");
                 XmlNode descNode = null;
                 XmlNode affNode = null;
                 XmlNode recNode = null;
-                foreach (XmlNode n2 in list2)
+                foreach (XmlNode child in childNodes)
                 {
                    
-                    if (n2.Name.CompareTo("description") == 0)
-                                descNode = n2;
-                    if (n2.Name.CompareTo("affected") == 0)
-                            affNode = n2;
-                    if (n2.Name.CompareTo("recommendation") == 0)
-                            recNode = n2;
+                    if (child.Name.CompareTo("description") == 0)
+                                descNode = child;
+                    if (child.Name.CompareTo("affected") == 0)
+                            affNode = child;
+                    if (child.Name.CompareTo("recommendation") == 0)
+                            recNode = child;
                     // find current check by <id>, .. <check><id>
 
-                    if (n2.Name.CompareTo("id") == 0)
+                    if (child.Name.CompareTo("id") == 0)
                     {
-                        if (dp1.HasId( n2.InnerText.Trim()))
+                        if (dp.HasId( child.InnerText.Trim()))
                         {
                             includeNode = true;
                         }
@@ -237,7 +237,7 @@ namespace VIDigger
                 // handle affected vars
                 if ((affNode != null) && (includeNode == true))
                 {
-                        foreach (KeyValuePair<string, string> kv in dp1.AffectedSystemVars)
+                        foreach (KeyValuePair<string, string> kv in dp.AffectedSystemVars)
                         {
 
                             affNode.InnerXml =
@@ -250,7 +250,7 @@ namespace VIDigger
                 // handle description vars
                 if ((descNode != null) && (includeNode == true))
                 {
-                    foreach (KeyValuePair<string, string> kv in dp1.DescriptionVars)
+                    foreach (KeyValuePair<string, string> kv in dp.DescriptionVars)
                     {
 
                         descNode.InnerXml =
@@ -263,7 +263,7 @@ namespace VIDigger
                 // handle recommendation vars
                 if ((recNode != null) && (includeNode == true))
                 {
-                    foreach (KeyValuePair<string, string> kv in dp1.DescriptionVars)
+                    foreach (KeyValuePair<string, string> kv in dp.DescriptionVars)
                     {
 
                         recNode.InnerXml =

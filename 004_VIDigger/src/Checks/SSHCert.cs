@@ -22,7 +22,6 @@ namespace VIDigger.Checks
         public override void PerformCheck()
         {
 
-            int bufferpos = this._sshReader.SessionBuffer.Length;
             _sshManager.Send(String.Format("touch .vidigger.started.{0}\r",Name));
             _sshManager.Send(_shellCmd);
             _sshManager.Send(String.Format("touch .vidigger.finished.{0}\r", Name));

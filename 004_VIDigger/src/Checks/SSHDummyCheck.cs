@@ -19,7 +19,6 @@ namespace VIDigger.Checks
 
         public override void PerformCheck()
         {
-            int bufferpos = this._sshReader.SessionBuffer.Length;
 
             ViLog.Instance.Log(
                 String.Format("Check: {0} executing.", this.Name)

@@ -23,7 +23,6 @@ namespace VIDigger.Checks
 
         public override void PerformCheck()
         {
-            int bufLength = _sshReader.SessionBuffer.Length;
             ViLog.Instance.Log("Check: " + Name + " executing.");
 
             // send check markers
@@ -111,7 +110,7 @@ namespace VIDigger.Checks
                 }
             }
 
-            return doc; ;
+            return doc;
         }
 
         public override string ToString()

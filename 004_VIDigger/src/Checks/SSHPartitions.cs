@@ -24,7 +24,6 @@ namespace VIDigger.Checks
 
         public override void PerformCheck()
         {
-            int bufLength = _sshReader.SessionBuffer.Length;
             _sshManager.Send("touch .vidigger.started." + Name + "\r");
 
             _sshManager.Send(ShellCmd);

@@ -242,7 +242,7 @@ namespace VIDigger.Checks
             spec.objectSet[0].skip = false;
 
             
-			spec.objectSet[0].selectSet = (VimApi.SelectionSpec[])BuildGenRecursiveSpec();
+			spec.objectSet[0].selectSet = BuildGenRecursiveSpec();
 
 			return spec;
 		}
@@ -254,8 +254,7 @@ namespace VIDigger.Checks
 			prpSpecArry[0].allSpecified = false;
 			prpSpecArry[0].pathSet = path;
             prpSpecArry[0].type = type;
-			VimApi.PropertyFilterSpec propFilterSpec = BuildGenPropSpecFilter(prpSpecArry);
-            return propFilterSpec;
+            return BuildGenPropSpecFilter(prpSpecArry);
         }
 
         protected VimApi.PropertyFilterSpec BuildGetPropertyPropSpec(string type, string path)
@@ -270,17 +269,11 @@ namespace VIDigger.Checks
 
         protected VimApi.ObjectContent[] GetOcaryForProp(string type, string[] path)
         {
-			VimApi.VimService service = _service;
-
-			VimApi.ObjectContent[] ocary;
-
-            ocary = service.RetrieveProperties(_sic.propertyCollector,
+            return _service.RetrieveProperties(_sic.propertyCollector,
                 new VimApi.PropertyFilterSpec[]{ 
                     BuildGetPropertyPropSpec(type, path),
                 }
             );
-
-            return ocary;
         }
 
 

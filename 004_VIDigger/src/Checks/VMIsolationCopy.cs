@@ -85,7 +85,7 @@ namespace VIDigger.Checks
         /// </summary>
         private bool CheckForCopyEnabled(VirtualMachineConfigInfo vmConfig)
             {
-            bool reverse = true;
+            bool copyEnabled = true;
 
             // A null config is logged and counted as not enabled.
             if (vmConfig == null)
@@ -99,18 +99,18 @@ namespace VIDigger.Checks
                 if (extraConfig[i].key.ToString().ToLower().CompareTo("isolation.tools.copy.disable") == 0 &&
                     extraConfig[i].value.ToString().CompareTo("true") == 0)
                     {
-                    reverse = false;
+                    copyEnabled = false;
                     ViLog.Instance.Log(this.GetType().FullName + ": " + vmConfig.guestFullName + " - copy disabled");
                     }
 
                 }
-            if (reverse)
+            if (copyEnabled)
                 {
                 this._guestsWithFeature.Add(vmConfig.guestId + " - " + vmConfig.guestFullName);
                 ViLog.Instance.Log(this.GetType().FullName + ": " + vmConfig.guestFullName + " - copy enabled");
                 }
 
-            return reverse;
+            return copyEnabled;
             }
 
 

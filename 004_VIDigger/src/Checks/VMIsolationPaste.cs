@@ -49,7 +49,7 @@ namespace VIDigger.Checks
         /// </summary>
         private bool CheckForPasteEnabled(VirtualMachineConfigInfo vmConfig)
             {
-            bool reverse = true;
+            bool pasteEnabled = true;
 
             if (vmConfig == null)
                 {
@@ -62,17 +62,17 @@ namespace VIDigger.Checks
                 if (extraConfig[i].key.ToString().ToLower().CompareTo("isolation.tools.paste.disable") == 0 &&
                     extraConfig[i].value.ToString().CompareTo("true") == 0)
                     {
-                    reverse = false;
+                    pasteEnabled = false;
                     ViLog.Instance.Log(this.GetType().FullName + ": " + vmConfig.guestFullName + " - paste disabled");
                     }
                 }
-            if (reverse)
+            if (pasteEnabled)
                 {
                 this._guestsWithFeature.Add(vmConfig.guestId + " - " + vmConfig.guestFullName);
                 ViLog.Instance.Log(this.GetType().FullName + ": " + vmConfig.guestFullName + " - paste enabled");
                 }
 
-            return reverse;
+            return pasteEnabled;
             }
         }
     }
