@@ -29,7 +29,7 @@ namespace AppView
             ControlPaint.DrawBorder(graphics, BorderRect1, color, ButtonBorderStyle.Solid);
 
             //second one-pixel wide border to make it look better in .NET environment 
-            Rectangle BorderRect2 = new Rectangle(1, 1, panel.Width - 2, panel.Height - 2); ;
+            Rectangle BorderRect2 = new Rectangle(1, 1, panel.Width - 2, panel.Height - 2);
             ControlPaint.DrawBorder(graphics, BorderRect2, color, ButtonBorderStyle.Solid);
         }
 
@@ -53,7 +53,7 @@ namespace AppView
             ControlPaint.DrawBorder(graphics, BorderRect1, color, ButtonBorderStyle.Solid);
 
             //second one-pixel wide border to make it look better in .NET environment - outer border
-            Rectangle BorderRect2 = new Rectangle(textBox.Left - 2, textBox.Top - 9, textBox.Width + 4, textBox.Height + 18); ;
+            Rectangle BorderRect2 = new Rectangle(textBox.Left - 2, textBox.Top - 9, textBox.Width + 4, textBox.Height + 18);
             ControlPaint.DrawBorder(graphics, BorderRect2, color, ButtonBorderStyle.Solid);
         }
 
@@ -65,7 +65,7 @@ namespace AppView
             ControlPaint.DrawBorder(graphics, BorderRect1, color, ButtonBorderStyle.Solid);
 
             //second one pixel wide border to make it look better in .NET environment
-            Rectangle BorderRect2 = new Rectangle(comboBox.Left -2, comboBox.Top -2, comboBox.Width + 4, comboBox.Height + 4); ;
+            Rectangle BorderRect2 = new Rectangle(comboBox.Left -2, comboBox.Top -2, comboBox.Width + 4, comboBox.Height + 4);
             ControlPaint.DrawBorder(graphics, BorderRect2, color, ButtonBorderStyle.Solid);
         }
     }

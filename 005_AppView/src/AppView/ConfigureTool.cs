@@ -512,7 +512,7 @@ namespace AppView
         /// </summary>
         private bool saveConfig()
         {
-            bool error = false;
+            bool saved = false;
 
             try
             {
@@ -593,7 +593,7 @@ namespace AppView
                     ConfigOptions previousConfig = AppViewConfig.loadConfig();
                     config.lastReportDate = previousConfig.lastReportDate;
                 }
-                catch (Exception log)
+                catch (Exception)
                 {
                     config.lastReportDate = null;
                 }
@@ -601,14 +601,14 @@ namespace AppView
                 AppViewConfig.saveConfig(config);
                 ConfigureTool.config = config;
 
-                error = true;
+                saved = true;
             }
             catch (Exception e)
             {
                 MessageBox.Show(e.Message, "Error saving the configuration");
             }
 
-            return error;
+            return saved;
         }
 
         private void pictureBox3_MouseHover(object sender, EventArgs e)

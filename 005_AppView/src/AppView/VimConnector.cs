@@ -46,8 +46,8 @@ namespace AppView
                 try
                 {
                     r.logEvent("Retrieve performance counter information from ESX/VC");
-                    ManagedObjectReference perfCounter = clientInfo.Connection.ServiceContent.perfManager;
-                    VimApi.PerfCounterInfo[] perfCounterInfos = (VimApi.PerfCounterInfo[])clientInfo.SvcUtil.getDynamicProperty(perfCounter, "perfCounter");
+                    ManagedObjectReference perfManager = clientInfo.Connection.ServiceContent.perfManager;
+                    VimApi.PerfCounterInfo[] perfCounterInfos = (VimApi.PerfCounterInfo[])clientInfo.SvcUtil.getDynamicProperty(perfManager, "perfCounter");
                     VimApi.PerfCounterInfo totalReadLatencyInfo = null;
                     VimApi.PerfCounterInfo totalWriteLatencyInfo = null;
                     VimApi.PerfCounterInfo cpuUsageInfo = null;
@@ -236,8 +236,8 @@ namespace AppView
                                     // Host latency is the highest average read latency plus the
                                     // highest average write latency, both in ms.
                                     hostDetails.IoLatency =
-                                        getMaxAverageMetricValue(clientInfo, perfCounter, o.obj, totalReadLatencyInfo, 20, r) +
-                                        getMaxAverageMetricValue(clientInfo, perfCounter, o.obj, totalWriteLatencyInfo, 20, r);
+                                        getMaxAverageMetricValue(clientInfo, perfManager, o.obj, totalReadLatencyInfo, 20, r) +
+                                        getMaxAverageMetricValue(clientInfo, perfManager, o.obj, totalWriteLatencyInfo, 20, r);
                                     r.logEvent(String.Format("\thost latency is {0} ms", hostDetails.IoLatency));
                                 }
                                 // The key is the managed object id, which VMs match through
@@ -429,8 +429,8 @@ namespace AppView
                                     // Both metrics use performance interval 20. A counter that was
                                     // not found leaves its info null, and the helper then returns
                                     // 0.
-                                    long cpuUsage = getMaxAverageMetricValue(clientInfo, perfCounter, o.obj, cpuUsageInfo, 20, r);
-                                    long memUsage = getMaxAverageMetricValue(clientInfo, perfCounter, o.obj, memUsageInfo, 20, r);
+                                    long cpuUsage = getMaxAverageMetricValue(clientInfo, perfManager, o.obj, cpuUsageInfo, 20, r);
+                                    long memUsage = getMaxAverageMetricValue(clientInfo, perfManager, o.obj, memUsageInfo, 20, r);
                                     r.logEvent(String.Format("\tCpu usage = {0}, Guest memory usage = {1}",
                                         VCSummary.formatValue(cpuUsage * 1000 * 1000, VCSummary.FREQUENCY_UNIT),
                                         VCSummary.formatValue(memUsage * 1024, VCSummary.MEMORY_UNIT)
@@ -589,8 +589,7 @@ namespace AppView
         /// </summary>
         private static long getTotalSnapshotStorage(ClientInfo clientInfo, VirtualMachineSnapshotTree[] rootSnapshotList)
         {
-            long r = 0;
-            return r;
+            return 0;
         }
 
         /// <summary>
@@ -684,7 +683,7 @@ namespace AppView
                 ClientInfo clientInfo = new ClientInfo();
                 clientInfo.init("https://203.0.113.8/sdk", "<username>", "<password>");
                 clientInfo.SvcUtil.clientConnect();
-                ManagedObjectReference perfCounter = clientInfo.Connection.ServiceContent.perfManager;
+                ManagedObjectReference perfManager = clientInfo.Connection.ServiceContent.perfManager;
                 StreamWriter sw = new StreamWriter(@"e:/VimCollector.txt", false);
                 int poweredOnVMs = 0;
                 int poweredOffVMs = 0;
@@ -694,7 +693,7 @@ namespace AppView
                 int clusters = 0;
                 int resourcePools = 0;
                 // These are the historical intervals, written out for reference only.
-                PerfInterval[] intervals = (PerfInterval[])clientInfo.SvcUtil.getDynamicProperty(perfCounter, "historicalInterval");
+                PerfInterval[] intervals = (PerfInterval[])clientInfo.SvcUtil.getDynamicProperty(perfManager, "historicalInterval");
                 if (intervals != null && intervals.Length > 0)
                 {
                     sw.WriteLine("Intervals:");
@@ -736,7 +735,7 @@ namespace AppView
                 props = new string[][] { new string[] { "HostSystem", "summary.config", "hardware" } };
                 objects = clientInfo.SvcUtil.getContentsRecursively(null, null, props, true);
                 sw.WriteLine("Hosts:");
-                VimApi.PerfCounterInfo[] perfCounterInfos = (VimApi.PerfCounterInfo[])clientInfo.SvcUtil.getDynamicProperty(perfCounter, "perfCounter");
+                VimApi.PerfCounterInfo[] perfCounterInfos = (VimApi.PerfCounterInfo[])clientInfo.SvcUtil.getDynamicProperty(perfManager, "perfCounter");
                 // Every counter is dumped with its position, key, stats type and rollup type, so
                 // the keys used in collection can be checked.
                 for (int i = 0; i < perfCounterInfos.Length; i++)
@@ -793,7 +792,7 @@ namespace AppView
                             // combined.
                             if (totalWriteLatencyInfo != null || totalReadLatencyInfo != null)
                             {
-                                VimApi.PerfMetricId[] availableMetrics = clientInfo.Connection.Service.QueryAvailablePerfMetric(perfCounter, o.obj, DateTime.MinValue, false, DateTime.MaxValue, false, 20, true);
+                                VimApi.PerfMetricId[] availableMetrics = clientInfo.Connection.Service.QueryAvailablePerfMetric(perfManager, o.obj, DateTime.MinValue, false, DateTime.MaxValue, false, 20, true);
                                 List<VimApi.PerfMetricId> idList = new List<VimApi.PerfMetricId>();
                                 if (availableMetrics != null)
                                 {
@@ -815,7 +814,7 @@ namespace AppView
                                 perfSpec.intervalId = 20;
                                 perfSpec.intervalIdSpecified = true;
                                 VimApi.PerfQuerySpec[] specs = { perfSpec };
-                                VimApi.PerfEntityMetricBase[] metric = clientInfo.Connection.Service.QueryPerf(perfCounter, specs);
+                                VimApi.PerfEntityMetricBase[] metric = clientInfo.Connection.Service.QueryPerf(perfManager, specs);
                                 if (metric != null && metric.Length > 0 && metric[0] is VimApi.PerfEntityMetric)
                                 {
                                     VimApi.PerfEntityMetric perfMetric = (VimApi.PerfEntityMetric)metric[0];

@@ -594,14 +594,14 @@ namespace AppView
             Size resolution = SystemInformation.PrimaryMonitorSize;
             // Places the form at a quarter of the free width. Example: a 1920 px screen with a
             // 1099 px form gives (1920 - 1099) / 4 = 205.
-            return (int)(resolution.Width - this.Size.Width) / 4;
+            return (resolution.Width - this.Size.Width) / 4;
 
         }
 
         private int getYPos()
         {
             Size resolution = SystemInformation.PrimaryMonitorSize;
-            return (int)(resolution.Height - this.Size.Height) / 4;
+            return (resolution.Height - this.Size.Height) / 4;
         }
 
         private void mainForm_Shown(object sender, EventArgs e)
@@ -839,7 +839,7 @@ namespace AppView
 
         private static void updateIndicatorImage(PictureBox pb, bool isOk)
         {
-            pb.Image = (Image)(isOk ? resources.normal : resources.alert);
+            pb.Image = isOk ? resources.normal : resources.alert;
         }
 
         #endregion

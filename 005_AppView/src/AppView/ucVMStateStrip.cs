@@ -42,7 +42,7 @@ namespace AppView
         private System.ComponentModel.IContainer components;
 
         private System.DateTime dateFrom = DateTime.Now;
-        private System.DateTime dateTo = DateTime.Now.AddDays(-30);
+        private System.DateTime dateTo = DateTime.Now.AddDays(-Consts.TimeRange);
 
 
         public ucVMStateStrip(VmData vmData, System.DateTime from, System.DateTime to)
@@ -147,11 +147,11 @@ namespace AppView
 
                 // set button layouts
                 matchingControl.Top = 0;
-                matchingControl.Width = 25;
-                matchingControl.Height = 25;
+                matchingControl.Width = Consts.StateWidth;
+                matchingControl.Height = Consts.StateHeight;
                 // Buttons sit side by side at 25 px steps; the fourth day (i = 3) is placed at
                 // Left 75. Incrementing i here also advances the next day.
-                matchingControl.Left = (i++) * 25;
+                matchingControl.Left = (i++) * Consts.StateWidth;
 
                 // Reselect the day that was selected before the rebuild and report it to the host
                 // as if it had been clicked.

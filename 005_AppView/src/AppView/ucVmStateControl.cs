@@ -12,7 +12,7 @@ namespace AppView
     public class ucVmStateControl : UserControl
     {
         List<VmData> vms;
-        List<ucVMStateStrip> strips = new List<ucVMStateStrip>(5);
+        List<ucVMStateStrip> strips = new List<ucVMStateStrip>(Consts.MaxRows);
         List<VmData> selectedVMs;
         ucVMState currentState;
         StateChecker checker;
@@ -189,7 +189,7 @@ namespace AppView
             }
         }
 
-        int days = 30;
+        int days = Consts.TimeRange;
         int currentRow = -1;
         void MakeTable()
         {
@@ -203,7 +203,7 @@ namespace AppView
                     selectedVMs.Clear();
 
                 // The grid is capped at five rows. For example, 8 VMs give 5 rows.
-                int rows = Math.Min(5, vms != null ? vms.Count : 0);
+                int rows = Math.Min(Consts.MaxRows, vms != null ? vms.Count : 0);
 
                 if (rows > 0)
                     selectedVMs.AddRange(vms.GetRange(0, rows));
@@ -217,7 +217,7 @@ namespace AppView
                     dates.CheckDates();
 
                 // 45 matches the Top offset of the first state strip.
-                dates.Height = 45;
+                dates.Height = Consts.StateShift;
 
                 for (int i = 0; i < rows; i++)
                 {
@@ -238,9 +238,9 @@ namespace AppView
                         a.Tag = i;
 
                         // With 30 days, the width is 31 * 25 = 775 and row 2 sits at Top 95.
-                        a.Top = 45 + (i * 25);
-                        a.Width = (days + 1) * 25;
-                        a.Height = 25;
+                        a.Top = Consts.StateShift + (i * Consts.StateHeight);
+                        a.Width = (days + 1) * Consts.StateWidth;
+                        a.Height = Consts.StateHeight;
                         a.Left = 0;
                         Controls.Add(a);
                     }
